@@ -474,7 +474,7 @@ namespace Pellarex.EstroAF.Builder
 
                 // The post-increment includes only the first five definitions. With 7 items, items
                 // 1 to 5 get Include = true and items 6 and 7 get false.
-                columnDef.Include = counter++ <= 5 ? true : false;
+                columnDef.Include = counter++ <= 5;
                 if (!string.IsNullOrWhiteSpace(item.ControlDescriptor))
                 {
                     columnDef.ControlDescriptorName = item.ControlDescriptor;

@@ -18,11 +18,10 @@ namespace Pellarex.EstroAF.Core
 
         HttpClient CreateHttpClient()
         {
-            HttpClient httpClient = new HttpClient()
+            return new HttpClient()
             {
                 Timeout = TimeSpan.FromSeconds(mTimeout)
             };
-            return httpClient;
         }
 
         /// <summary>

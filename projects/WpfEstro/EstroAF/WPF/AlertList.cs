@@ -34,12 +34,11 @@ namespace Pellarex.EstroAF.WPF
         protected override DependencyObject GetContainerForItemOverride()
         {
             // Manager and token are copied from the list into each container when it is created.
-            AlertListItem alertItem = new AlertListItem()
+            return new AlertListItem()
             {
                 NavigatorManager = this.NavigatorManager,
                 CancellationToken = this.CancellationToken
             };
-            return alertItem; 
         }
     }
         

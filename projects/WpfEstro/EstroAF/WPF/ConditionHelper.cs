@@ -368,11 +368,11 @@ namespace Pellarex.EstroAF.WPF
                 {
                     ResetFormatAction(cell);
                     {
-                        var item2 = cell as IBindingCell;
-                        if (item2 != null)
+                        var bindingCell = cell as IBindingCell;
+                        if (bindingCell != null)
                         {
-                            item2.FormatInfo = null;
-                            item2.RemoveRangeBar();
+                            bindingCell.FormatInfo = null;
+                            bindingCell.RemoveRangeBar();
                         }
                     }
                 }

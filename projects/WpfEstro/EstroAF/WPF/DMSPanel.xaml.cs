@@ -564,12 +564,12 @@ namespace Pellarex.EstroAF.WPF
         {
             if (mParentWindow == null)
                 return CardStatus.Invalid;
-            WindowCardBase windowCard2 = mParentWindow as WindowCardBase;
-            if (windowCard2 != null)
-                return windowCard2.Status;
-            WindowActiveCardBase modalCardhost2 = mParentWindow as WindowActiveCardBase;
-            if (modalCardhost2 != null)
-                return modalCardhost2.Status;
+            WindowCardBase cardWindow = mParentWindow as WindowCardBase;
+            if (cardWindow != null)
+                return cardWindow.Status;
+            WindowActiveCardBase activeCardWindow = mParentWindow as WindowActiveCardBase;
+            if (activeCardWindow != null)
+                return activeCardWindow.Status;
             return CardStatus.Invalid;
         }
         private void SendAttachmentViaMail(Action callback)
@@ -883,7 +883,7 @@ namespace Pellarex.EstroAF.WPF
         private DMSDocInfo NewDocInfo(string fileName)
         {
             FileInfo fileInfo = new FileInfo(fileName);
-            DMSDocInfo newItem = new DMSDocInfo()
+            return new DMSDocInfo()
             {
                 ItemName = ItemName,
                 IDLink = IDLink,
@@ -897,7 +897,6 @@ namespace Pellarex.EstroAF.WPF
                 ClientFilePath = fileName,
                 FileLink = null
             };
-            return newItem;
         }
         /// <summary>
         /// Errors are collected, not thrown, so every problem with the file is reported at once.

@@ -612,7 +612,7 @@ namespace Pellarex.EstroAF.WPF {
 
     protected override void OnRibbonInitialized() {
       // Two application menu items are declared; item 2 hosts the templates control.
-      base.mRibbonApplicationMenuItems = 2;
+      base.mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Templates;
       base.OnRibbonInitialized();
     }
 

@@ -71,8 +71,7 @@ namespace Pellarex.EstroAF.WPF
                 });
                 // Invoke blocks until the delegate has run on the dispatcher thread. Exceptions it
                 // throws surface here and reach the catch below.
-                var task = dispatcher.Invoke<T>(func);
-                return task;
+                return dispatcher.Invoke<T>(func);
             }
             catch (Exception e)
             {
@@ -131,8 +130,7 @@ namespace Pellarex.EstroAF.WPF
                 });
                 // Dispatcher.Invoke returns the delegate's return value, which is null for an
                 // Action. It is passed back only to fill the object return type.
-                var task = dispatcher.Invoke(act);
-                return task;
+                return dispatcher.Invoke(act);
             }
             catch (Exception e)
             {
@@ -184,8 +182,7 @@ namespace Pellarex.EstroAF.WPF
                 });
                 // The priority applies only to the queued path. Inline calls on the dispatcher's
                 // own thread run at once regardless of it.
-                var task = dispatcher.Invoke(act, priority, null);
-                return task;
+                return dispatcher.Invoke(act, priority, null);
             }
             catch (Exception e)
             {
@@ -233,8 +230,7 @@ namespace Pellarex.EstroAF.WPF
                 };
                 // Invoke returns the result boxed as object, and it is cast back to TR. A
                 // cancelled call gives default(TR).
-                var task = (TR)dispatcher.Invoke(act, par);
-                return task;
+                return (TR)dispatcher.Invoke(act, par);
             }
             catch (Exception e)
             {

@@ -92,8 +92,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // ListType is copied into each new container, which uses it to choose where its
             // context menu is attached.
-            DocumentListItem item = new DocumentListItem() { CancellationToken = CancellationToken, NavigatorManager = NavigatorManager, ListType = ListType };
-            return item;
+            return new DocumentListItem() { CancellationToken = CancellationToken, NavigatorManager = NavigatorManager, ListType = ListType };
         }
     }
 

@@ -240,8 +240,8 @@ namespace Pellarex.EstroAF.WPF
             string defaultItem = XmlDocumentHelper.GetOptionalAttributeValue<string>(rootNode, "Default");
             if (!string.IsNullOrEmpty(defaultItem))
             {
-                ESAccordionItem esitem2 = result.Where(a => a.Name == defaultItem).FirstOrDefault();
-                if (esitem2 != null) esitem2.IsSelected = true;
+                ESAccordionItem defaultAccordionItem = result.Where(a => a.Name == defaultItem).FirstOrDefault();
+                if (defaultAccordionItem != null) defaultAccordionItem.IsSelected = true;
             }
 
             return result;
@@ -531,7 +531,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         internal void RunBindingActionRoutine(ESAccordionItem item)
         {
-            if ((mBehaviour as GenericBehaviour)?.CommandReceiver != null)
+            if (mBehaviour?.CommandReceiver != null)
                 mBehaviour?.RunBindingActionRoutine(item);
         }
 

@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.WPF
         /// <value>The identifier.</value>
         public static readonly DependencyProperty IsSelectedProperty =
             DependencyProperty.Register("IsSelected", typeof(bool), typeof(ESAccordionItem),
-                new FrameworkPropertyMetadata((bool)false,
+                new FrameworkPropertyMetadata(false,
                     new PropertyChangedCallback(OnIsSelectedPropertyChanged)));
 
         /// <summary>

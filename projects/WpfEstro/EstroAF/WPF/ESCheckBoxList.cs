@@ -1345,8 +1345,7 @@ namespace Pellarex.EstroAF.WPF
 
         protected override DependencyObject GetContainerForItemOverride()
         {
-            DependencyObject item = base.GetContainerForItemOverride();
-            return item;
+            return base.GetContainerForItemOverride();
         }
 
         protected override void PrepareContainerForItemOverride(DependencyObject element, object item)

@@ -648,7 +648,7 @@ namespace Pellarex.EstroAF.WPF
                             // error for a window that is in the background.
                             Dispatcher.SafeBeginInvoke(new Action(delegate()
                             {
-                                if (((GenericBehaviour)CodeBehaviour).IsWindowActive())
+                                if (CodeBehaviour.IsWindowActive())
                                 {
                                     TextItem ti = new TextItem("E' necessario inserire un valore per proseguire");
 
@@ -1846,7 +1846,7 @@ namespace Pellarex.EstroAF.WPF
                 CodeBehaviour.BrowserStart = null;
                 CodeBehaviour.BrowserCancel = null;
                                 
-                ((GenericBehaviour)CodeBehaviour).CommandReceiver = null;
+                CodeBehaviour.CommandReceiver = null;
 
                 mBehaviour = null;
             }
@@ -1878,7 +1878,7 @@ namespace Pellarex.EstroAF.WPF
 
         internal void AssignViewName(Pellarex.EstroAF.CommandPattern.IUICommandReceiver commmandReceiver, string viewName)
         {
-            ((GenericBehaviour)CodeBehaviour).CommandReceiver = commmandReceiver;
+            CodeBehaviour.CommandReceiver = commmandReceiver;
             ViewName = viewName;
         }
 
@@ -2357,13 +2357,13 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private static void OnEditValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ESCode e4code = d as ESCode;
+            ESCode esCode = d as ESCode;
 
             string nextValue = e.NewValue as string;
-            if (e4code.CodeBehaviour != null && nextValue != e4code.CodeBehaviour.Text)
+            if (esCode.CodeBehaviour != null && nextValue != esCode.CodeBehaviour.Text)
             {
-                e4code.CodeBehaviour.Text = (string)e.NewValue;
-                e4code.CodeBehaviour.EditValue = (string)e.NewValue;
+                esCode.CodeBehaviour.Text = (string)e.NewValue;
+                esCode.CodeBehaviour.EditValue = (string)e.NewValue;
             }
         }
 
@@ -2502,7 +2502,7 @@ namespace Pellarex.EstroAF.WPF
 
                             // Outside a grid, the behaviour is not reset before load unless a
                             // command receiver has been set through AssignViewName.
-                            if (this.IsLoaded == false && ((GenericBehaviour)CodeBehaviour).CommandReceiver == null)
+                            if (this.IsLoaded == false && CodeBehaviour.CommandReceiver == null)
                                 return;
 
                             if (!string.IsNullOrEmpty(mViewName))
@@ -2512,7 +2512,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             //
                             // Viene assegnato anche il CommandReceiver che sarà poi usato dalle CardtableDefinition
-                            if (!string.IsNullOrEmpty(mViewName) && ((GenericBehaviour)CodeBehaviour).CommandReceiver == null)
+                            if (!string.IsNullOrEmpty(mViewName) && CodeBehaviour.CommandReceiver == null)
                             {
                                 WpfUtility.InitCommandReceiver(HostParent, CodeBehaviour);
 

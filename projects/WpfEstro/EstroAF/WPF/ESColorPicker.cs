@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
            "IsReadOnly", typeof(bool), typeof(ESColorPicker),
-           new FrameworkPropertyMetadata((bool)false, OnIsReadOnlyPropertyChanged, OnIsReadOnlyPropertyCoerce));
+           new FrameworkPropertyMetadata(false, OnIsReadOnlyPropertyChanged, OnIsReadOnlyPropertyCoerce));
 
         /// <summary>
         /// Control descriptor DependencyProperty 

@@ -1461,22 +1461,22 @@ namespace Pellarex.EstroAF.WPF
                 if (this.ItemsSource is EnumCollection<ComboItem> && !string.IsNullOrEmpty(e.Text))
                 {
                     var coll = this.ItemsSource as EnumCollection<ComboItem>;
-                    int index1 = -1;
+                    int matchIndex = -1;
                     // Typing jumps to the next item after the current one whose text starts with
                     // the typed character. With a selection, typed text never reaches the base
                     // class, even when nothing matches.
-                    index1 = coll.StartWith(this.SelectedIndex + 1, e.Text[0]);
-                    if (index1 >= 0)
+                    matchIndex = coll.StartWith(this.SelectedIndex + 1, e.Text[0]);
+                    if (matchIndex >= 0)
                     {
-                        this.SetValue(ComboBox.SelectedIndexProperty, index1);
+                        this.SetValue(ComboBox.SelectedIndexProperty, matchIndex);
                         return;
                     }
                     else
                     {
-                        index1 = coll.StartWith(this.SelectedIndex + 1, e.Text[0]);
-                        if (index1 >= 0)
+                        matchIndex = coll.StartWith(this.SelectedIndex + 1, e.Text[0]);
+                        if (matchIndex >= 0)
                         {
-                            this.SetValue(ComboBox.SelectedIndexProperty, index1);
+                            this.SetValue(ComboBox.SelectedIndexProperty, matchIndex);
                             return;
                         }
                     }

@@ -954,13 +954,13 @@ namespace Pellarex.EstroAF.WPF
         {
             get
             {
-                EnumControlDescriptorBase<GraphicComboItem> res1 = ControlDescriptor as EnumControlDescriptorBase<GraphicComboItem>;
-                if (res1 != null)
-                    return res1.HiddenValues;
+                EnumControlDescriptorBase<GraphicComboItem> graphicDescriptor = ControlDescriptor as EnumControlDescriptorBase<GraphicComboItem>;
+                if (graphicDescriptor != null)
+                    return graphicDescriptor.HiddenValues;
 
-                EnumControlDescriptorBase<ComboItem> res2 = ControlDescriptor as EnumControlDescriptorBase<ComboItem>;
-                if (res2 != null)
-                    return res2.HiddenValues;
+                EnumControlDescriptorBase<ComboItem> comboDescriptor = ControlDescriptor as EnumControlDescriptorBase<ComboItem>;
+                if (comboDescriptor != null)
+                    return comboDescriptor.HiddenValues;
 
                 return null;
             }
@@ -990,13 +990,13 @@ namespace Pellarex.EstroAF.WPF
         {
             get
             {
-                EnumControlDescriptorBase<GraphicComboItem> res1 = ControlDescriptor as EnumControlDescriptorBase<GraphicComboItem>;
-                if (res1 != null)
-                    return res1.ReadonlyValues;
+                EnumControlDescriptorBase<GraphicComboItem> graphicDescriptor = ControlDescriptor as EnumControlDescriptorBase<GraphicComboItem>;
+                if (graphicDescriptor != null)
+                    return graphicDescriptor.ReadonlyValues;
 
-                EnumControlDescriptorBase<ComboItem> res2 = ControlDescriptor as EnumControlDescriptorBase<ComboItem>;
-                if (res2 != null)
-                    return res2.ReadonlyValues;
+                EnumControlDescriptorBase<ComboItem> comboDescriptor = ControlDescriptor as EnumControlDescriptorBase<ComboItem>;
+                if (comboDescriptor != null)
+                    return comboDescriptor.ReadonlyValues;
 
                 return null;
             }

@@ -573,16 +573,16 @@ namespace Pellarex.EstroAF.WPF
                 // types get no enum items.
                 foreach (var col in columns.Where(a => a.GetType().Name == nameof(ComboDefinition) || a.GetType().Name == nameof(GraphicComboDefinition)))
                 {
-                    var tcol = col as ComboDefinition;
-                    var tcol1 = col as GraphicComboDefinition;
+                    var comboColumn = col as ComboDefinition;
+                    var graphicComboColumn = col as GraphicComboDefinition;
 
-                    if (tcol != null)
+                    if (comboColumn != null)
                     {
-                        var items = EstroAF.Core.EnumHelper.GetEnums(tcol.EnumName);
+                        var items = EstroAF.Core.EnumHelper.GetEnums(comboColumn.EnumName);
 
                         foreach (var itm in items)
                         {
-                            tcol.Items.Add(new Pellarex.EstroAF.Core.ComboItem()
+                            comboColumn.Items.Add(new Pellarex.EstroAF.Core.ComboItem()
                             {
                                 Text = itm.Text,
                                 Value = itm.Value
@@ -590,9 +590,9 @@ namespace Pellarex.EstroAF.WPF
                         }
                     }
 
-                    if (tcol1 != null)
+                    if (graphicComboColumn != null)
                     {
-                        var items = EstroAF.Core.EnumHelper.GetEnums(tcol1.EnumName);
+                        var items = EstroAF.Core.EnumHelper.GetEnums(graphicComboColumn.EnumName);
 
                         foreach (var itm in items)
                         {
@@ -602,7 +602,7 @@ namespace Pellarex.EstroAF.WPF
                             // IndexOutOfRangeException.
                             var arr = itm.ImageQualifiedName.Split(',');
 
-                            tcol1.ImageDefinition.Add(new Pellarex.EstroAF.Core.GraphicComboItem()
+                            graphicComboColumn.ImageDefinition.Add(new Pellarex.EstroAF.Core.GraphicComboItem()
                             {
                                 Text = itm.Text,
                                 Value = itm.Value,

@@ -45,7 +45,7 @@ namespace Pellarex.EstroAF.WPF
             DataValueProperty = DependencyProperty.Register("DataValue", typeof(string), typeof(ESText), new FrameworkPropertyMetadata((object)null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnDataValueChanged));
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ESText), new FrameworkPropertyMetadata(typeof(ESText)));
 
-            MinWidthProperty.OverrideMetadata(typeof(ESText), new FrameworkPropertyMetadata((double)50.0));
+            MinWidthProperty.OverrideMetadata(typeof(ESText), new FrameworkPropertyMetadata(50.0));
 
             // Text edits are copied into DataValue, and DataValue changes write Text back. The
             // loop stops because WPF raises change callbacks only when the stored value actually

@@ -1342,8 +1342,8 @@ namespace Pellarex.EstroAF.WPF
                     treeViewItem.IsExpanded = expanded;
                     if (expanded)
                         ExpandSubtree(treeViewItem);
-                    else foreach (TreeItem item2 in treeViewItem.Items)
-                            this.SetIsExpandOnNodes(false, item2);
+                    else foreach (TreeItem childItem in treeViewItem.Items)
+                            this.SetIsExpandOnNodes(false, childItem);
                 }
             }
             else

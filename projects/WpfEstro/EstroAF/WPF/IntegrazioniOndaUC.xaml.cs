@@ -13,7 +13,7 @@ namespace Pellarex.EstroAF.WPF
     protected override void OnInitialized(EventArgs e)
     {
       base.OnInitialized(e);
-      if (WpfUtility.IsDesignMode((DependencyObject) this))
+      if (WpfUtility.IsDesignMode(this))
         return;
       this.LoadPage();
       this.mWebBrowser.NavigationStarting += new Action(this.WebBrowser_NavigationStarting);
@@ -33,7 +33,7 @@ namespace Pellarex.EstroAF.WPF
     /// </summary>
     private void SetEnabledOnToolbarItems(bool enabled)
     {
-      foreach (MenuItem toolbarMenuItem in NavigatorToolbarMenu.GetItems((UserControl) this))
+      foreach (MenuItem toolbarMenuItem in NavigatorToolbarMenu.GetItems(this))
       {
         string commandParameter = (string) toolbarMenuItem.CommandParameter;
         // INTEG_BACK and INTEG_FORWARD are the only ids with extra conditions; every other item

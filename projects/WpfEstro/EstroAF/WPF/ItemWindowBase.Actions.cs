@@ -582,8 +582,7 @@ namespace Pellarex.EstroAF.WPF
         protected virtual MessageList OnBeforeAction(string action)
         {
             // An empty list means there are no objections, so the action goes ahead.
-            MessageList messageList = new MessageList();
-            return messageList;
+            return new MessageList();
         }
 
         /// <summary>

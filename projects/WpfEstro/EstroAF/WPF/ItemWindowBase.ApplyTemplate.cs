@@ -533,8 +533,8 @@ namespace Pellarex.EstroAF.WPF
 
                         // A binding is added for every link, but only links whose license check
                         // passes are shown in aib.ItemLinks.
-                        var zzz = new CommandBinding(itemLink.Command, ItemLinkCommandExecuted, CommandCanExecute);
-                        this.CommandBindings.Add(zzz);
+                        var linkBinding = new CommandBinding(itemLink.Command, ItemLinkCommandExecuted, CommandCanExecute);
+                        this.CommandBindings.Add(linkBinding);
 
                         if (collegamento.IsLicenseOk())
                         {

@@ -630,7 +630,7 @@ namespace Pellarex.EstroAF.WPF
 						var customMenu = mMainRibbon.ApplicationMenu as Pellarex.EstroAF.WPF.Core.RibbonApplicationMenu;
 						if (customMenu != null)
 						{
-							var applMenu = customMenu.ItemsSource.OfType<ApplicationMenuItem>().FirstOrDefault(a => a.ID == 2);
+							var applMenu = customMenu.ItemsSource.OfType<ApplicationMenuItem>().FirstOrDefault(a => a.ID == RibbonApplicationMenuItems_Templates);
 							if (applMenu != null)
 							{
 								((UCTemplates)applMenu.UIInstance).UpdateTemplateList();

@@ -32,33 +32,33 @@ namespace Pellarex.EstroAF.WPF
 
 					// mRibbonApplicationMenuItems is a bit mask, with one bit per menu page. The
 					// order of these checks is the order the pages appear in the menu.
-					if ((mRibbonApplicationMenuItems & 2) == 2)
+					if ((mRibbonApplicationMenuItems & RibbonApplicationMenuItems_Templates) == RibbonApplicationMenuItems_Templates)
 					{
 						// Templates is the page selected when the menu opens.
 						menuItems.Add(new ApplicationMenuItem()
 						{
-							ID = 2,
+							ID = RibbonApplicationMenuItems_Templates,
 							Description = "Modelli",
 							AssemblyQualifiedName = "Pellarex.EstroAF.WPF.Core.UCTemplates",
 							IsSelected = true
 						});
 					}
 
-					if ((mRibbonApplicationMenuItems & 4) == 4)
+					if ((mRibbonApplicationMenuItems & RibbonApplicationMenuItems_AlternativeReports) == RibbonApplicationMenuItems_AlternativeReports)
 					{
 						menuItems.Add(new ApplicationMenuItem()
 						{
-							ID = 4,
+							ID = RibbonApplicationMenuItems_AlternativeReports,
 							Description = "Report",
 							AssemblyQualifiedName = "Pellarex.EstroAF.WPF.Core.UCAlternativeReports"
 						});
 					}
 
-					if ((mRibbonApplicationMenuItems & 8) == 8)
+					if ((mRibbonApplicationMenuItems & RibbonApplicationMenuItems_Info) == RibbonApplicationMenuItems_Info)
 					{
 						menuItems.Add(new ApplicationMenuItem()
 						{
-							ID = 8,
+							ID = RibbonApplicationMenuItems_Info,
 							Description = "Info",
 							AssemblyQualifiedName = "Pellarex.EstroAF.WPF.Core.UCConfig"
 						});
@@ -230,7 +230,7 @@ namespace Pellarex.EstroAF.WPF
 			if (mMainRibbon != null)
 			{
 				//recupero lo uicontrol pid 2 di templatepanel
-				var uc = (UCTemplates)GetRibbonApplicationUIItemControl(2);
+				var uc = (UCTemplates)GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Templates);
 				// uc is null when the Templates page (ID 2) was not enabled in the mask.
 				if (uc != null)
 				{

@@ -248,9 +248,7 @@ namespace Pellarex.EstroAF.WPF
                     object result = this.Dispatcher.SafeInvoke(
                         () =>
                         {
-                            ListView listView = WindowUtility.GetElementFromName(this, propertyPath) as ListView;
-
-                            return listView;
+                            return WindowUtility.GetElementFromName(this, propertyPath) as ListView;
                         }, mCTS.Token);
 
 

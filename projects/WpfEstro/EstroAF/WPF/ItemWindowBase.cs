@@ -734,7 +734,6 @@ namespace Pellarex.EstroAF.WPF
 
         private void WindowBaseKeyboardFocusChangedEventHandler(object sender, KeyboardFocusChangedEventArgs e)
         {
-            // Fix mantis 30703
             var ribbon = e.NewFocus as Ribbon;
             // Focus landing on the ribbon itself moves to the first element of the first tab. A
             // ribbon without items passes focus on in the Tab direction.
@@ -759,7 +758,6 @@ namespace Pellarex.EstroAF.WPF
                 }
             }
 
-            // Fix mantis 682
             if (e.NewFocus is RibbonButton || e.NewFocus is RibbonTab)
             {
                 var tr = this.mShiftTab

@@ -344,7 +344,6 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         protected override void OnControlDescriptorValueChangedCore(PropertyChangedEventArgs e)
         {
-            var docDescriptor = base.ControlDescriptor;
             var numericControlDescriptor = base.ControlDescriptor as NumericControlDescriptor;
             if (numericControlDescriptor != null)
             {

@@ -107,7 +107,7 @@ namespace Pellarex.EstroAF.WPF
             TextWrappingProperty.OverrideMetadata(classType, f);
 
             TextProperty.AddOwner(classType, new FrameworkPropertyMetadata(string.Empty, OnTextPropertyChanged, null));
-            IsReadOnlyProperty.AddOwner(classType, new FrameworkPropertyMetadata((bool)false, OnIsReadOnlyPropertyChanged, OnIsReadOnlyPropertyCoerce));
+            IsReadOnlyProperty.AddOwner(classType, new FrameworkPropertyMetadata(false, OnIsReadOnlyPropertyChanged, OnIsReadOnlyPropertyCoerce));
 
             //Begin EstroAF 4.17.0 08/03/2019 Modificato per inserire messagio di abilitazione e visualizzazionel; Prima era impostato il valore a false per entrambe le proprietà 
             IsEnabledProperty.AddOwner(classType, new FrameworkPropertyMetadata(IsEnabledProperty.DefaultMetadata.DefaultValue, OnIsEnabledPropertyChanged));

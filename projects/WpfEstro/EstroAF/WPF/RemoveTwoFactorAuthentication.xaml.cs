@@ -51,8 +51,8 @@ namespace Pellarex.EstroAF.WPF
 
     public void Dispose()
     {
-      WpfUtility.VisualTreeRemoveAllEventHandlers((DependencyObject) this);
-      BindingOperations.ClearAllBindings((DependencyObject) this);
+      WpfUtility.VisualTreeRemoveAllEventHandlers(this);
+      BindingOperations.ClearAllBindings(this);
       this.CommandBindings.Clear();
     }
 

@@ -66,8 +66,7 @@ namespace Pellarex.EstroAF.WPF
 
 		public static RibbonTab GetCurrentTab(this Ribbon ribbon)
 		{
-			var tabCtrl = (RibbonTab)ribbon.SelectedItem;
-			return tabCtrl;
+			return (RibbonTab)ribbon.SelectedItem;
 		}
 
 		public static void RemoveGroup(this Ribbon ribbon, string groupName)

@@ -34,7 +34,7 @@ namespace Pellarex.EstroAF.WPF
     public override void OnApplyTemplate()
     {
       base.OnApplyTemplate();
-      if (WpfUtility.IsDesignMode((DependencyObject) this))
+      if (WpfUtility.IsDesignMode(this))
         return;
       // Skipped in the designer. At runtime, a user selection in the list applies the filter
       // straight away, with no OK click.
@@ -75,8 +75,8 @@ namespace Pellarex.EstroAF.WPF
       // the list and its bindings.
       this.lstDshFilter.UserSelect -= new System.EventHandler(this.lstDshFilter_UserSelect);
       this.CommandBindings.Clear();
-      WpfUtility.VisualTreeRemoveAllEventHandlers((DependencyObject) this);
-      BindingOperations.ClearAllBindings((DependencyObject) this);
+      WpfUtility.VisualTreeRemoveAllEventHandlers(this);
+      BindingOperations.ClearAllBindings(this);
       this.CommandBindings.Clear();
       this.Content = (object) null;
     }

@@ -2028,14 +2028,12 @@ namespace Pellarex.EstroAF.WPF
         private ClientCommand CreateClientCommand()
         {
             UICommandInvoker invoker = UICommandInvokerFactory.Create(this);
-            ClientCommand command = (ClientCommand)Activator.CreateInstance(
+            return (ClientCommand)Activator.CreateInstance(
             typeof(ClientCommand),
             BindingFlags.NonPublic | BindingFlags.Instance,
             null,
             new object[] { invoker },
             System.Globalization.CultureInfo.CurrentCulture);
-
-            return command;
         }
 
         #endregion Interface IUICommandReceiver
@@ -2683,9 +2681,7 @@ namespace Pellarex.EstroAF.WPF
         {
             InitScriptWrapperIfNotInitialized();
 
-            object result = mScriptEditorWrapper.Execute(command);
-
-            return result;
+            return mScriptEditorWrapper.Execute(command);
         }
 
         /// <summary>
@@ -2737,50 +2733,42 @@ namespace Pellarex.EstroAF.WPF
         {
             if (serviceType == typeof(ViewNameService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(TestSQLEditorService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(EnumNameService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(SelectCardService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(ModalItemService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(ModuleVBScriptService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(ScriptCardItemService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
 
             if (serviceType == typeof(ScriptReportItemService))
             {
-                object[] prm = new object[] { this };
-                return prm;
+                return new object[] { this };
             }
             return null;
         }

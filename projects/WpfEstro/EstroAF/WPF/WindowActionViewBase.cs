@@ -646,7 +646,7 @@ namespace Pellarex.EstroAF.WPF {
         protected override void OnRibbonInitialized() {
             // Set before the base call so the base already sees two application menu items; item 2
             // gets the templates control.
-            mRibbonApplicationMenuItems = 2;
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Templates;
             base.OnRibbonInitialized();
         }
 

@@ -507,10 +507,10 @@ namespace Pellarex.EstroAF.WPF
                     // The data list lookup is expected to return null when no list exists. Paging
                     // works only while browsing.
                     return (EstroApplication.Current.DataLists[mConfig.ItemName] == null) ? false : !EstroApplication.Current.DataLists[mConfig.ItemName].CanShowPrevious() ? false
-                        : mCardStatus == CardStatus.None ? true : false;
+                        : mCardStatus == CardStatus.None;
                 case "MoveNext":
                     return (EstroApplication.Current.DataLists[mConfig.ItemName] == null) ? false : !EstroApplication.Current.DataLists[mConfig.ItemName].CanShowNext() ? false
-                        : mCardStatus == CardStatus.None ? true : false;
+                        : mCardStatus == CardStatus.None;
                 case "OpenMemo":
                     // Memo actions are not available in Insert, because the record has no saved
                     // key yet.
@@ -524,7 +524,7 @@ namespace Pellarex.EstroAF.WPF
                 case "Refresh":
                     // Refresh needs Modify rights even though it only rereads the record.
                     return (UserContextCore.Current.UserSecurity.ReadOnly) ? false : !(UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionModify 
-                        && UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, "Modify")) ? false : (mCardStatus == CardStatus.None) ? true : false;
+                        && UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, "Modify")) ? false : (mCardStatus == CardStatus.None);
             }
 
             if (mCardStatus == CardStatus.Invalid)
@@ -921,7 +921,7 @@ namespace Pellarex.EstroAF.WPF
                     break;
                 case "SaveMemo":
                     SetBusyIndicator();
-                    string text = (((this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Memo) as WPF.Core.UCMemo).tbxMemo) as TextBox).Text;
+                    string text = (this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Memo) as WPF.Core.UCMemo).tbxMemo.Text;
                     mServiceClient.UpdateMemoFieldAsync(mCurrentPKValue, (UIManager.Entity as AbstractActiveCardEntity).IdMemoNote, text, idMemo => 
                     {
                         UnsetBusyIndicator();

@@ -1883,7 +1883,7 @@ namespace Pellarex.EstroAF.WPF
                     SetBusyIndicator(-1);
                     // The text comes from tbxMemo in the memo menu control. The id returned by the
                     // server is stored on the entity, and the badge is refreshed from it.
-                    var btb = (GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Memo) as UCMemo).tbxMemo as TextBox;
+                    var btb = (GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Memo) as UCMemo).tbxMemo;
                     var text = btb.Text;
                     mServiceClient.UpdateMemoFieldAsync(mCurrentPKValue, ((AbstractCardEntity)UIManager.Entity).IdMemoNote, text, idMemo =>
                     {
@@ -2732,9 +2732,7 @@ namespace Pellarex.EstroAF.WPF
 
         private Point GetCurrentMousePoint()
         {
-            var mainWindowPosition = this.PointToScreen(Mouse.GetPosition(this));
-
-            return mainWindowPosition;
+            return this.PointToScreen(Mouse.GetPosition(this));
         }
 
         protected override List<WidgetConfig> GetWidgetConfig()

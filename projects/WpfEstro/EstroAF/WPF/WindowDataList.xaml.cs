@@ -2435,9 +2435,9 @@ namespace Pellarex.EstroAF.WPF
                             string msg = command.Params[0] as string;
                             // The validation result for the SQL in Params[0] is returned to the
                             // caller.
-                            var mgs2 = SqlSelectHelper.ValidateSql(msg, "");
+                            var sqlValidationResult = SqlSelectHelper.ValidateSql(msg, "");
                             command.Processed = true;
-                            return mgs2;
+                            return sqlValidationResult;
                         }
                     case "CtrlShowConditionalFormattingEditor":
                         {

@@ -903,7 +903,6 @@ namespace Pellarex.EstroAF.WPF
             //Ad ogni modo il fatto che nella configurazione ci vadano solo 10 elementi mi aiuta in questo caso
             //Per problemi dati da certicatori i vari menù che oltrepassano il numero massimo delle configurazioni
             //sono posizionati come ULTMIP DUE elementi
-            //Vedi Mantis 11231
             mRibbonApplicationMenuItems = 10;
 
             base.OnRibbonInitialized();

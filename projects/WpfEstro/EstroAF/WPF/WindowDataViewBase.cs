@@ -747,7 +747,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // Set before the base call so the base builds two application-menu items. Item 2 hosts
             // the template list.
-            mRibbonApplicationMenuItems = 2;
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Templates;
             base.OnRibbonInitialized();
         }
 

@@ -32,7 +32,7 @@ namespace Pellarex.EstroAF.WPF
 			if(ribbonMenu != null)
 			{
 				// The application menu item with ID 2 hosts the UCTemplates control read below.
-				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == 2);
+				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == RibbonApplicationMenuItems_Templates);
 				if(item != null)
 				{
 					string templateName = (item.UIInstance as UCTemplates).SelectedTemplateName;
@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF.WPF
 			var ribbonMenu = mMainRibbon.ApplicationMenu as RibbonApplicationMenu;
 			if(ribbonMenu != null)
 			{
-				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == 2);
+				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == RibbonApplicationMenuItems_Templates);
 				if(item != null)
 				{
 					string internalTemplateName = (item.UIInstance as UCTemplates).SelectedTemplateName;
@@ -238,7 +238,7 @@ namespace Pellarex.EstroAF.WPF
 			var ribbonMenu = mMainRibbon.ApplicationMenu as RibbonApplicationMenu;
 			if(ribbonMenu != null)
 			{
-				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == 2);
+				var item = ribbonMenu.ItemsSource.OfType<ApplicationMenuItem>().First(a => a.ID == RibbonApplicationMenuItems_Templates);
 				if(item != null)
 				{
 					return (item.UIInstance as UCTemplates).GetSelectedTemplateName();

@@ -461,7 +461,7 @@ namespace Pellarex.EstroAF.WPF
             // The bit flags 2 | 32 | 64 | 128 | 512 sum to 738, one per menu item set up below:
             // templates, export, share, repository and scheduler.
             // GetRibbonApplicationUIItemControl is called with the same values 32, 64 and 128.
-            mRibbonApplicationMenuItems = 2 | 32 | 64 | 128 | 512;
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Templates | RibbonApplicationMenuItems_Export | RibbonApplicationMenuItems_Share | RibbonApplicationMenuItems_Repository | RibbonApplicationMenuItems_ReportScheduler;
             base.OnRibbonInitialized();
         }
 
@@ -1748,15 +1748,13 @@ namespace Pellarex.EstroAF.WPF
         {
             // A designer request carries an empty allowed-action list, serialized as an empty JSON
             // array, whatever the user's rights.
-            DEReportRequest reportRequest = new DEReportRequest()
+            return new DEReportRequest()
             {
                 ItemName = mMenuItemConfig.Name,
                 ReportFile = this.DEGetReportFile(),
                 SerializedEntity = SerializeHelper.DataContractSerialize(this.mUIManager.Entity),
                 AllowedActions = JsonHelper.Serialize(new string[] { }),
             };
-
-            return reportRequest;
         }
 
         private string DEGetReportFile()
@@ -1898,7 +1896,7 @@ namespace Pellarex.EstroAF.WPF
                 string fileName = null;
                 if (IsApplicationMenuVisible)
                 {
-                    var ucRepository = (UCRepository)this.GetRibbonApplicationUIItemControl(128);
+                    var ucRepository = (UCRepository)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Repository);
 
                     if (ucRepository.SelectedExportFormat != null)
                     {
@@ -1971,7 +1969,7 @@ namespace Pellarex.EstroAF.WPF
             
                 if (IsApplicationMenuVisible)
                 {
-                    var ucExport = (UCExport)this.GetRibbonApplicationUIItemControl(32);
+                    var ucExport = (UCExport)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Export);
                     if (ucExport.LastExportType != null)
                     {
                         exportFormatType = ucExport.LastExportType.FormatType;
@@ -2083,7 +2081,7 @@ namespace Pellarex.EstroAF.WPF
                 fileExtension = ".pdf";
                 if (IsApplicationMenuVisible)
                 {
-                    var ucShare = (UCShare)this.GetRibbonApplicationUIItemControl(64);
+                    var ucShare = (UCShare)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Share);
                     if (ucShare.LastExportType != null)
                     {
                         exportFormatType = ucShare.LastExportType.FormatType;
@@ -2486,7 +2484,7 @@ namespace Pellarex.EstroAF.WPF
                 string fileName = null;
                 if (IsApplicationMenuVisible)
                 {
-                    var ucRepository = (UCRepository)this.GetRibbonApplicationUIItemControl(128);
+                    var ucRepository = (UCRepository)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Repository);
 
                     if (ucRepository.SelectedExportFormat != null)
                     {
@@ -2599,7 +2597,7 @@ namespace Pellarex.EstroAF.WPF
                 bool? result = null;
                 if (this.IsApplicationMenuVisible)
                 {
-                    var ucExport = (UCExport)this.GetRibbonApplicationUIItemControl(32);
+                    var ucExport = (UCExport)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Export);
                     if (ucExport.LastExportType != null)
                     {
                         // Image export goes through the viewer's own export, skipping the save
@@ -2670,7 +2668,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 if (this.IsApplicationMenuVisible)
                 {
-                    var ucShare = (UCShare)this.GetRibbonApplicationUIItemControl(64);
+                    var ucShare = (UCShare)this.GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Share);
                     if (ucShare.LastExportType != null)
                     {
                         exportedFile = mCurrentViewer.ExportTo(ucShare.LastExportType.FormatType, ucShare.LastExportType.Extension);

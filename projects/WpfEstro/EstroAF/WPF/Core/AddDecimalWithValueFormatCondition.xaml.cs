@@ -66,7 +66,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // OK returns before this while no property is selected, because the direct cast below
             // throws on a null SelectedItem.
-            AddDecimalWithValueFormatConditionResult result = new AddDecimalWithValueFormatConditionResult()
+            return new AddDecimalWithValueFormatConditionResult()
             {
                 Property = ((ComboItem)cbxProperty.SelectedItem).Text,
                 Operator = GetOperator(),
@@ -77,7 +77,6 @@ namespace Pellarex.EstroAF.WPF.Core
                 Symbol = txtSymbol.DataValue,
                 NumberOfDecimal = intNumberOfDecimal.DataInt
             };
-            return result;
         }
 
         internal void Init(List<PropertyDescriptor> entityPropertyDescriptors, UserFormatCondition condition, List<NumericFormats> numericFormats)
@@ -101,11 +100,11 @@ namespace Pellarex.EstroAF.WPF.Core
             // No property is selected yet, so this call only hides the operator and value
             // controls.
             DefineOperatorAndValueControl();
-            EnumCollection<ComboItem> list1 = WpfUtility.GetFormatInfoList();
+            EnumCollection<ComboItem> formatInfoList = WpfUtility.GetFormatInfoList();
             // "Standard" with Value -1 stands for no specific format and becomes a null FormatInfo
             // in the result.
-            list1.Insert(0, new ComboItem() { Text = "Standard", Value = -1 });
-            cbxFormatInfo.ItemsSource = list1;
+            formatInfoList.Insert(0, new ComboItem() { Text = "Standard", Value = -1 });
+            cbxFormatInfo.ItemsSource = formatInfoList;
             cbxFormatInfo.DataValue = -1;
             ((IControlBinding)cbxFormatInfo).IsDataBindingInitialized = true;
             ((IControlBinding)txtSymbol).IsDataBindingInitialized = true;
@@ -338,14 +337,14 @@ namespace Pellarex.EstroAF.WPF.Core
                         break;
                     case "double":
                         dblValue.Visibility = Visibility.Visible;
-                        var numericFormats1 = mNumericFormats.FirstOrDefault(a => a.Property.ToLower() == propertyDescriptor.Name.ToLower());
-                        if (numericFormats1 != null)
+                        var numericFormat = mNumericFormats.FirstOrDefault(a => a.Property.ToLower() == propertyDescriptor.Name.ToLower());
+                        if (numericFormat != null)
                         {
-                            if (numericFormats1.FormatInfo.Name != dblValue.FormatInfoName)
+                            if (numericFormat.FormatInfo.Name != dblValue.FormatInfoName)
                             {
-                                dblValue.FormatInfoName = numericFormats1.FormatInfo.Name;
+                                dblValue.FormatInfoName = numericFormat.FormatInfo.Name;
                                 var mi = dblValue.GetType().GetMethod("set_FormatInfo", BindingFlags.Instance | BindingFlags.NonPublic);
-                                mi.Invoke(dblValue, new object[] { numericFormats1.FormatInfo });
+                                mi.Invoke(dblValue, new object[] { numericFormat.FormatInfo });
                             }
                         }
                         cbxNumericOperator.Visibility = Visibility.Visible;

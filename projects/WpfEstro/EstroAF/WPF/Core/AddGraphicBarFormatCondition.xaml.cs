@@ -135,26 +135,26 @@ namespace Pellarex.EstroAF.WPF.Core
             ((IControlBinding)cbxProperty).IsDataBindingInitialized = true;
 
             ColorNameConverter cnt = new ColorNameConverter();
-            EnumCollection<ComboItem> e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
+            EnumCollection<ComboItem> colorItems = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
             // SortCollection returns the sorted collection, and that returned list is what the
             // combo box gets. Each colour combo is given its own freshly built list.
-            e1 = cnt.SortCollection(e1);            
-            cbxBar.ItemsSource = e1;
+            colorItems = cnt.SortCollection(colorItems);            
+            cbxBar.ItemsSource = colorItems;
             // With no existing condition, each colour combo starts on the first entry of the
             // sorted list.
-            cbxBar.SelectedItem = e1[0];
+            cbxBar.SelectedItem = colorItems[0];
             ((IControlBinding)cbxBar).IsDataBindingInitialized = true;
 
-            e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
-            e1 = cnt.SortCollection(e1);
-            cbxForeground.ItemsSource = e1;
-            cbxForeground.SelectedItem = e1[0];
+            colorItems = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
+            colorItems = cnt.SortCollection(colorItems);
+            cbxForeground.ItemsSource = colorItems;
+            cbxForeground.SelectedItem = colorItems[0];
             ((IControlBinding)cbxForeground).IsDataBindingInitialized = true;
 
-            e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
-            e1 = cnt.SortCollection(e1);
-            cbxBackground.ItemsSource = e1;
-            cbxBackground.SelectedItem = e1[0];
+            colorItems = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
+            colorItems = cnt.SortCollection(colorItems);
+            cbxBackground.ItemsSource = colorItems;
+            cbxBackground.SelectedItem = colorItems[0];
             ((IControlBinding)cbxBackground).IsDataBindingInitialized = true;
 
             if (condition != null)

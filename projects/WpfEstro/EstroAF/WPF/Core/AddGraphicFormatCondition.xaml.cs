@@ -117,17 +117,17 @@ namespace Pellarex.EstroAF.WPF.Core
             ((IControlBinding)cbxFont).IsDataBindingInitialized = true;
 
             ColorNameConverter cnt = new ColorNameConverter();
-            EnumCollection<ComboItem> e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
-            cnt.SortCollection(e1);
-            cbxForeground.ItemsSource = e1;
+            EnumCollection<ComboItem> foregroundColors = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
+            cnt.SortCollection(foregroundColors);
+            cbxForeground.ItemsSource = foregroundColors;
             // With no existing condition, each colour combo starts on the first entry of its list.
-            cbxForeground.SelectedItem = e1[0];
+            cbxForeground.SelectedItem = foregroundColors[0];
             ((IControlBinding)cbxForeground).IsDataBindingInitialized = true;
 
-            EnumCollection<ComboItem> e2 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
-            cnt.SortCollection(e2);
-            cbxBackground.ItemsSource = e2;
-            cbxBackground.SelectedItem = e2[0];
+            EnumCollection<ComboItem> backgroundColors = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
+            cnt.SortCollection(backgroundColors);
+            cbxBackground.ItemsSource = backgroundColors;
+            cbxBackground.SelectedItem = backgroundColors[0];
             ((IControlBinding)cbxBackground).IsDataBindingInitialized = true;
 
             if (condition != null)

@@ -556,13 +556,13 @@ namespace Pellarex.EstroAF.WPF.Core
                         break;
                     case "double":
                         this.dblValue.Visibility = Visibility.Visible;
-                        NumericFormats format1 = this.mNumericFormats.FirstOrDefault(a => a.Property.ToLower() == pDescr.Name.ToLower());
-                        if (format1 != null && format1.FormatInfo.Name != this.dblValue.FormatInfoName)
+                        NumericFormats numericFormat = this.mNumericFormats.FirstOrDefault(a => a.Property.ToLower() == pDescr.Name.ToLower());
+                        if (numericFormat != null && numericFormat.FormatInfo.Name != this.dblValue.FormatInfoName)
                         {
-                            dblValue.FormatInfoName = format1.FormatInfo.Name;
+                            dblValue.FormatInfoName = numericFormat.FormatInfo.Name;
                             // Same non-public setter as for the decimal editor. A renamed member
                             // makes Invoke throw a NullReferenceException.
-                            dblValue.GetType().GetMethod("set_FormatInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dblValue, new object[] { format1.FormatInfo });
+                            dblValue.GetType().GetMethod("set_FormatInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dblValue, new object[] { numericFormat.FormatInfo });
                         }
                         this.cbxNumericOperator.Visibility = Visibility.Visible;
                         break;

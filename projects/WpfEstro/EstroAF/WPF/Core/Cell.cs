@@ -238,11 +238,11 @@ namespace Pellarex.EstroAF.WPF.Core
                 notifyPropertyChanged.PropertyChanged -= this.DataContext_PropertyChanged;
             }
 
-            INotifyPropertyChanged notifyPropertyChanged2 = e.NewValue as INotifyPropertyChanged;
-            if (notifyPropertyChanged2 != null)
+            INotifyPropertyChanged newNotifyPropertyChanged = e.NewValue as INotifyPropertyChanged;
+            if (newNotifyPropertyChanged != null)
             {
-                notifyPropertyChanged2.PropertyChanged -= this.DataContext_PropertyChanged;
-                notifyPropertyChanged2.PropertyChanged += this.DataContext_PropertyChanged;
+                newNotifyPropertyChanged.PropertyChanged -= this.DataContext_PropertyChanged;
+                newNotifyPropertyChanged.PropertyChanged += this.DataContext_PropertyChanged;
 
                 if (this.ColumnDefinition != null && this.ColumnDefinition.Type != typeof(ActionDefinition))
                 {
@@ -1441,10 +1441,10 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
                 if (this.ParentGrid.CanEdit && !this.IsEditing && !e.Handled)
                 {
-                    int selectedIndex1 = this.ParentGrid.ItemContainerGenerator.IndexFromContainer(this.ItemContainer);
-                    if (this.ParentGrid.SelectedIndex != selectedIndex1)
+                    int rowIndex = this.ParentGrid.ItemContainerGenerator.IndexFromContainer(this.ItemContainer);
+                    if (this.ParentGrid.SelectedIndex != rowIndex)
                     {
-                        this.ParentGrid.SelectedIndex = selectedIndex1;
+                        this.ParentGrid.SelectedIndex = rowIndex;
                     }
                     // A toggle needs a writable cell with a non-null value. Otherwise the click
                     // only focuses the cell and enters editing.

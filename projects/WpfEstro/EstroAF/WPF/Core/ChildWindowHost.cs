@@ -122,9 +122,9 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         return CommandReceiver.Execute(command);
                     }
-                    else if (this.Owner is EstroAF.CommandPattern.IUICommandReceiver command2)
+                    else if (this.Owner is EstroAF.CommandPattern.IUICommandReceiver ownerReceiver)
                     {
-                        return command2.Execute(command);
+                        return ownerReceiver.Execute(command);
                     }
                     else if (this.mControlServiceClient != null)
                     {
@@ -148,9 +148,9 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         return CommandReceiver.Execute(command);
                     }
-                    else if (this.Owner is EstroAF.CommandPattern.IUICommandReceiver command2)
+                    else if (this.Owner is EstroAF.CommandPattern.IUICommandReceiver ownerReceiver)
                     {
-                        return command2.Execute(command);
+                        return ownerReceiver.Execute(command);
                     }
                     else
                     {

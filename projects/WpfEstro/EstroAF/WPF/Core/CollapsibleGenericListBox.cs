@@ -142,12 +142,11 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // CollapsedItemTemplate is copied when each container is created, so later changes
             // reach only new containers.
-            var container = new CollapsibleGenericListBoxItem()
+            return new CollapsibleGenericListBoxItem()
             {
                 Owner = this,
                 CollapsedItemTemplate = CollapsedItemTemplate,
             };
-            return container;
         }
 
         protected override void OnEnsureVisualState()

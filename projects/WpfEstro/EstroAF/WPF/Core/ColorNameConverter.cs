@@ -200,13 +200,11 @@ namespace Pellarex.EstroAF.WPF.Core
             // Each text is looked up once through Convert. A text with no entry in the table keeps
             // its own wording and sorts by it. OrderBy is stable, so names that share a
             // translation, such as Gray and DimGray, stay in their input order.
-            EnumCollection<ComboItem> colResult = EnumCollectionBuilder.ConvertList(values
+            return EnumCollectionBuilder.ConvertList(values
                 .Select(a => new { Item = a, Translated = Convert(a.Text, null, null, null) })
                 .OrderBy( a => {if(a.Item.Value == 0) return ""; else return a.Translated; } )
                 .Select(a => a.Item)
                 .ToList());
-
-            return colResult;
         }
     }
 }

@@ -82,14 +82,13 @@ namespace Pellarex.EstroAF.WPF.Core
                                         }
                                     }
 
-                                    DataListDetailEntity d = new DataListDetailEntity()
+                                    return new DataListDetailEntity()
                                     {
                                         Text = a.ColumnName,
                                         Value = rw[a.ColumnName],
                                         Type = a.DataType,
                                         FormatInfoName = fmName,
                                     };
-                                    return d;
                                 });
                             lstData.ItemsSource = dataSource;
                         }

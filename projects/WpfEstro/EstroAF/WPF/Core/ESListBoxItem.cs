@@ -189,15 +189,15 @@ namespace Pellarex.EstroAF.WPF.Core {
         }
 
         private void EnsureDataContext() {
-            INotifyPropertyChanged objec = this.DataContext as INotifyPropertyChanged;
-            if (objec != null) {
+            INotifyPropertyChanged dataItem = this.DataContext as INotifyPropertyChanged;
+            if (dataItem != null) {
                 if (Owner.IsSelectedPropertyInfo != null) {
-                    this.IsSelected = (bool)Owner.IsSelectedPropertyInfo.GetValue(objec);
+                    this.IsSelected = (bool)Owner.IsSelectedPropertyInfo.GetValue(dataItem);
                 }
                 if (Owner.IsVisiblePropertyInfo != null) {
-                    this.Visibility = (bool)Owner.IsVisiblePropertyInfo.GetValue(objec) ? Visibility.Visible : Visibility.Collapsed;
+                    this.Visibility = (bool)Owner.IsVisiblePropertyInfo.GetValue(dataItem) ? Visibility.Visible : Visibility.Collapsed;
                 }
-                objec.PropertyChanged += item_PropertyChanged;
+                dataItem.PropertyChanged += item_PropertyChanged;
             }
         }
 

@@ -53,13 +53,13 @@ namespace Pellarex.EstroAF.WPF.Core
 		{
 			get
 			{
-				IEnumerable<WizardDynaminContentItem> currentItem = this.ItemsSource as IEnumerable<WizardDynaminContentItem>;
-				if (currentItem != null)
+				IEnumerable<WizardDynaminContentItem> stepItems = this.ItemsSource as IEnumerable<WizardDynaminContentItem>;
+				if (stepItems != null)
 				{
-					WizardDynaminContentItem currentItem2 = currentItem.FirstOrDefault(a => a.IsSelected);
-					if (currentItem2 != null)
+					WizardDynaminContentItem selectedItem = stepItems.FirstOrDefault(a => a.IsSelected);
+					if (selectedItem != null)
 					{
-						return currentItem2.StepNumber;
+						return selectedItem.StepNumber;
 					}
 				}
 				return -1;
@@ -132,23 +132,23 @@ namespace Pellarex.EstroAF.WPF.Core
 			// token lets pending work be dropped on cancellation.
 			Dispatcher.SafeInvoke(() =>
 				{
-					IEnumerable<WizardDynaminContentItem> currentItem = this.ItemsSource as IEnumerable<WizardDynaminContentItem>;
-					if (currentItem != null)
+					IEnumerable<WizardDynaminContentItem> stepItems = this.ItemsSource as IEnumerable<WizardDynaminContentItem>;
+					if (stepItems != null)
 					{
-						WizardDynaminContentItem currentItem2 = currentItem.FirstOrDefault(a => a.IsSelected);
-						if (currentItem2 != null)
+						WizardDynaminContentItem selectedItem = stepItems.FirstOrDefault(a => a.IsSelected);
+						if (selectedItem != null)
 						{
 							// Done state follows position in the source, not StepNumber. For
 							// example, if the selected item is at index 2 of 5, indices 0, 1 and 2
 							// are done and 3 and 4 are not. This relies on the source order
 							// matching the order of Items.
-							int posOfitem = currentItem.ToList().IndexOf(currentItem2);
+							int posOfitem = stepItems.ToList().IndexOf(selectedItem);
 							for (int index = 0; index < this.Items.Count; index++)
 							{
-								DynamicWizardStepItem ttvi = this.ItemContainerGenerator.ContainerFromIndex(index) as DynamicWizardStepItem;
-								if (ttvi != null)
+								DynamicWizardStepItem stepItem = this.ItemContainerGenerator.ContainerFromIndex(index) as DynamicWizardStepItem;
+								if (stepItem != null)
 								{
-									ttvi.StepDone = (index <= posOfitem);
+									stepItem.StepDone = (index <= posOfitem);
 								}
 							}
 						}

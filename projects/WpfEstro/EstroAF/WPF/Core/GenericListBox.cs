@@ -198,12 +198,11 @@ namespace Pellarex.EstroAF.WPF.Core
 
         protected override DependencyObject GetContainerForItemOverride()
         {
-            var container = new GenericListBoxItem()
+            return new GenericListBoxItem()
             {
                 Owner = this,
                 MaxWidth = MaxWidth
             };
-            return container;
         }
 
         protected override void PrepareContainerForItemOverride(DependencyObject element, object item)

@@ -472,11 +472,11 @@ namespace Pellarex.EstroAF.WPF.Core
                 return newTable.DefaultView.OfType<object>().ToList();
             }
 
-            ConstructorInfo? row1 = TypeHelper.GetRowType(source.GetType()).GetConstructors().FirstOrDefault(a => a.IsPublic && a.GetParameters().Length == 0);
+            ConstructorInfo? rowConstructor = TypeHelper.GetRowType(source.GetType()).GetConstructors().FirstOrDefault(a => a.IsPublic && a.GetParameters().Length == 0);
 
-            if (row1 != null)
+            if (rowConstructor != null)
             {
-                object? row = row1.Invoke(null);
+                object? row = rowConstructor.Invoke(null);
                 return new List<object> { row };
             }
 

@@ -78,7 +78,6 @@ namespace Pellarex.EstroAF.WPF.Core
                 ICustomTypeDescriptor t = null;
                 IList cv = null;
                 object dataSource = null;
-                var bindingPropertyPath = listControl.PropertyPath;
 
                 var bindableControl = listControl as ItemsControl;
 
@@ -92,7 +91,6 @@ namespace Pellarex.EstroAF.WPF.Core
                 // property path unless it starts with "AutoDT[", then ItemsSource.
                 if (!string.IsNullOrEmpty(listControl.AutoProperty))
                 {
-                    var autoProperty = listControl.AutoProperty;
                     var dc = bindableControl.DataContext.EvaluatePropertyPath<object>("Entity") as AbstractCardEntity;
                     if (dc != null)
                     {
@@ -153,9 +151,9 @@ namespace Pellarex.EstroAF.WPF.Core
                     // blank row is built instead.
                     if (t == null)
                     {
-                        if (dataSource is IList list1)
+                        if (dataSource is IList sourceList)
                         {
-                            t = Activator.CreateInstance(TypeHelper.GetRowType(list1)) as ICustomTypeDescriptor;
+                            t = Activator.CreateInstance(TypeHelper.GetRowType(sourceList)) as ICustomTypeDescriptor;
                         }
                         else if (dataSource is IPagedData pd)
                         {

@@ -90,7 +90,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 // 13/05/2014 02:44
                 // mContainerSettings puo' essere null, ad esempio quando siamo in un dashboard container 
                 // in cui non ci sono riferimenti a questi dati
-                mContainerSettings = ((ControlBehaviours.GenericBehaviour)GetBehaviour()).GetContainerSettings();
+                mContainerSettings = GetBehaviour().GetContainerSettings();
 
                 if (mMainScrollViewer != null)
                 {
@@ -202,8 +202,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Filters show only for a control that is not hosted, not in a card or active
                     // card, and whose filter bar is enabled. Operators show only with the filters
                     // and when the panel was last left open.
-                    FilterOptions.ShowFilters = (!IsHosted() && !(mContainerSettings?.IsCardOrActiveCard ?? false) && EnabledFilterBar) ? true : false;
-                    FilterOptions.ShowFilterOperators = FilterOptions.ShowFilters && mIsFilterOperatorPanelVisibile ? true : false;
+                    FilterOptions.ShowFilters = (!IsHosted() && !(mContainerSettings?.IsCardOrActiveCard ?? false) && EnabledFilterBar);
+                    FilterOptions.ShowFilterOperators = FilterOptions.ShowFilters && mIsFilterOperatorPanelVisibile;
                     // The state is pushed explicitly here. The assignments above happen before the
                     // PropertyChanged subscription, so they do not reach the handler.
                     EnsureFilterOptions();

@@ -653,10 +653,8 @@ namespace Pellarex.EstroAF.WPF.Core
         private void PrepareWindowForGridDesigner(Action? callback = null)
         {
             object? itemSource = null;
-            var propertyPath = iThis.PropertyPath;
             if (!string.IsNullOrEmpty(iThis.AutoProperty))
             {
-                var autoProperty = iThis.AutoProperty;
                 if (this.DataContext.EvaluatePropertyPath("Entity", -1, false) is AbstractCardEntity entity)
                 {
                     // Example: "Entity.AutoSlaves1N[Rows]" becomes the key "Rows". Without an

@@ -78,12 +78,12 @@ namespace Pellarex.EstroAF.WPF.Core
                 // Only a list bound through a path ending in ".Master" drives the master position.
                 if (iThis.PropertyPath.EndsWith(".Master"))
                 {
-                    IPagedData1N pd__ = ReflectionHelper.EvaluatePropertyPath<IPagedData1N>(this.DataContext, iThis.PropertyPath, 1, false);
-                    if (pd__ != null)
+                    IPagedData1N pagedData = ReflectionHelper.EvaluatePropertyPath<IPagedData1N>(this.DataContext, iThis.PropertyPath, 1, false);
+                    if (pagedData != null)
                     {
                         // The master position is the index of the current item within the bound
                         // list. The result of IndexOf is written unchanged.
-                        pd__.MasterCurrentPosition = GetBindingList(null).IndexOf(currentItem);
+                        pagedData.MasterCurrentPosition = GetBindingList(null).IndexOf(currentItem);
                     }
                 }
             }
@@ -91,10 +91,10 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (iThis.PropertyPath.EndsWith(".Master"))
                 {
-                    IObservableList1N pd__ = ReflectionHelper.EvaluatePropertyPath<IObservableList1N>(this.DataContext, iThis.PropertyPath, 1, false);
-                    if (pd__ != null)
+                    IObservableList1N observableList = ReflectionHelper.EvaluatePropertyPath<IObservableList1N>(this.DataContext, iThis.PropertyPath, 1, false);
+                    if (observableList != null)
                     {
-                        pd__.MasterCurrentPosition = GetBindingList(null).IndexOf(currentItem);
+                        observableList.MasterCurrentPosition = GetBindingList(null).IndexOf(currentItem);
                     }
                 }
             }
@@ -150,8 +150,8 @@ namespace Pellarex.EstroAF.WPF.Core
                             // A typed list counts only when its row type exposes IsSelected. If it
                             // does not, testRows stays null and the header state is left
                             // unchanged.
-                            PropertyInfo pi1 = ReflectionHelper.GetProperty(TypeHelper.GetRowType(pd.Data), "IsSelected", -1);
-                            if (pi1 !=null )
+                            PropertyInfo isSelectedProperty = ReflectionHelper.GetProperty(TypeHelper.GetRowType(pd.Data), "IsSelected", -1);
+                            if (isSelectedProperty !=null )
                             {
                                 testRows = pd.Data.OfType<object>();
                             }

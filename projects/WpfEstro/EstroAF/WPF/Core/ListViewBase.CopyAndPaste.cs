@@ -49,10 +49,10 @@ namespace Pellarex.EstroAF.WPF.Core
             lock(mSyncBindingCellStoryboardToRun)
             {
                 DependencyObject rectangle = Storyboard.GetTarget(storyboard);
-                BindingCellAnimation storyboard2 = mBindingCellStoryboardToExecute.FirstOrDefault(a => a.UIElement == rectangle);
-                if(storyboard2 != null)
+                BindingCellAnimation cellAnimation = mBindingCellStoryboardToExecute.FirstOrDefault(a => a.UIElement == rectangle);
+                if(cellAnimation != null)
                 {
-                    mBindingCellStoryboardToExecute.Remove(storyboard2);
+                    mBindingCellStoryboardToExecute.Remove(cellAnimation);
                 }
             }
         }
@@ -466,7 +466,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         private void ExecuteAdvandedPasteRowCommand(string clipboardJsonContent)
         {
-            ((GenericBehaviour)GetBehaviour()).AdvancedPasteOperation(clipboardJsonContent);
+            GetBehaviour().AdvancedPasteOperation(clipboardJsonContent);
         }
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             try
             {
-                ((GenericBehaviour)GetBehaviour()).ShowMessage(ex);
+                GetBehaviour().ShowMessage(ex);
             }
             catch(Exception)
             {
@@ -850,7 +850,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         Dispatcher.SafeInvoke(delegate ()
                         {
                             callback(null);
-                            ((GenericBehaviour)GetBehaviour()).ShowMessage(new TextItem("Operazione non consentita"), 
+                            GetBehaviour().ShowMessage(new TextItem("Operazione non consentita"), 
                                 new MessageList(new[] { arg.CancelMessage }));
                             return;
                         }, CancellationToken);

@@ -832,7 +832,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 // state.
                 if (UserContextCore.Current.UserSecurity.GridPersonalizationDeny)
                 {
-                    ((GenericBehaviour)this.GetBehaviour()).ShowMessage(new TextItem("L'utente non abilitato alla personalizzazione"), new MessageList(new MessageItem[] { new MessageItem("Utente non abilitato") }));
+                    this.GetBehaviour().ShowMessage(new TextItem("L'utente non abilitato alla personalizzazione"), new MessageList(new MessageItem[] { new MessageItem("Utente non abilitato") }));
                     return;
                 }
 
@@ -844,7 +844,7 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             catch (Exception ex)
             {
-                ((GenericBehaviour)this.GetBehaviour()).ShowMessage(ex);
+                this.GetBehaviour().ShowMessage(ex);
             }
         }
 

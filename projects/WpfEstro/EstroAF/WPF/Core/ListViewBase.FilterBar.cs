@@ -54,14 +54,14 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             // The graphic combo box uses ListBoxItem containers for its items, so it needs its own
             // check alongside the ComboBoxItem one.
-            ESGraphicComboBox comboBox2 = (box.EditingControl as ESGraphicComboBox);
-            if (comboBox2 != null)
+            ESGraphicComboBox graphicComboBox = (box.EditingControl as ESGraphicComboBox);
+            if (graphicComboBox != null)
             {
                 if (e.NewFocus is ListBoxItem)
                 {
-                    for (int i = 0; i < comboBox2.Items.Count; i++)
+                    for (int i = 0; i < graphicComboBox.Items.Count; i++)
                     {
-                        ListBoxItem cbi = comboBox2.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
+                        ListBoxItem cbi = graphicComboBox.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
                         if (cbi != null)
                         {
                             if (cbi == e.NewFocus)
@@ -71,7 +71,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         }
                     }
                 }
-                else if (e.NewFocus == comboBox2 && e.OldFocus is ListBoxItem)
+                else if (e.NewFocus == graphicComboBox && e.OldFocus is ListBoxItem)
                 {
                     return;
                 }

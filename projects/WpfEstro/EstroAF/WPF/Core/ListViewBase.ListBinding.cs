@@ -88,7 +88,7 @@ namespace Pellarex.EstroAF.WPF.Core
 					// information message.
 					if (this.Items.Count == 0)
 					{
-						((GenericBehaviour)behaviour).ShowMessage(new TextItem("Esportazione Excel", -1),
+						behaviour.ShowMessage(new TextItem("Esportazione Excel", -1),
 							new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Info) }));
 						return;
 					}
@@ -127,7 +127,7 @@ namespace Pellarex.EstroAF.WPF.Core
 				}
 				else if (pagerSource.PagedData != null && pagerSource.PagedData.IsEmpty)
 				{
-					((GenericBehaviour)behaviour).ShowMessage(new TextItem("Esportazione Excel", -1),
+					behaviour.ShowMessage(new TextItem("Esportazione Excel", -1),
 						new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Info) }));
 				}
 				else if (!string.IsNullOrEmpty(iThis.PropertyPath) && iThis.PropertyPath.EndsWith(".Slave"))
@@ -160,13 +160,13 @@ namespace Pellarex.EstroAF.WPF.Core
 			}
 			catch (Exception ex)
 			{
-				((GenericBehaviour)GetBehaviour()).ShowMessage(ex);
+				GetBehaviour().ShowMessage(ex);
 			}
 		}
 
 		protected void ShowMessage(TextItem title, MessageList messages)
 		{
-			((GenericBehaviour)GetBehaviour()).ShowMessage(title, messages);
+			GetBehaviour().ShowMessage(title, messages);
 		}
 
 		#region IListBinding implemetation
@@ -932,7 +932,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         internal void ShowUserMessage(TextItem title, MessageList messageItems)
         {
-            DispatcherExt.SafeInvoke(this.Dispatcher, () => ((GenericBehaviour)GetBehaviour()).ShowMessage(title, messageItems), CancellationToken);
+            DispatcherExt.SafeInvoke(this.Dispatcher, () => GetBehaviour().ShowMessage(title, messageItems), CancellationToken);
         }
 
         protected void ExceptionHandler(Exception ex)

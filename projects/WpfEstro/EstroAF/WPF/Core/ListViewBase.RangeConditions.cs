@@ -76,7 +76,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 else
                 {
                     var oWindow = Window.GetWindow(this);
-                    (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione colonne"),
+                    GetBehaviour().ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione colonne"),
                         new MessageList { new Pellarex.EstroAF.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Info) });
                     this.mDetailUCForDesigner = detailUC;
                     // With several lists the choice is deferred to the user's next click in the
@@ -604,7 +604,7 @@ namespace Pellarex.EstroAF.WPF.Core
             else
             {
                 var oWindow = Window.GetWindow(this);
-                (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new Pellarex.EstroAF.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Info) });
+                GetBehaviour().ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new Pellarex.EstroAF.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Info) });
                 this.mDetailUCForFormatConditionEditor = detailUC;
                 oWindow.PreviewMouseLeftButtonDown += Window_PreviewMouseLeftButtonDown;
             }

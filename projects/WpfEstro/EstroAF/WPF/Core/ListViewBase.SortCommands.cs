@@ -339,7 +339,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             Dispatcher.SafeInvoke(() =>
             {
-                var behaviour = (GenericBehaviour)this.GetBehaviour();
+                var behaviour = this.GetBehaviour();
                 behaviour?.ShowMessage(ex);
             }, CancellationToken);
         }
@@ -563,7 +563,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 var messages = new MessageList();
                                 messages.Add(new MessageItem("Non è possibile applicare l'ordinamento sulla colonna richiesta", -1, MessageType.Error));
 
-                                var behaviour = (GenericBehaviour)this.GetBehaviour();
+                                var behaviour = this.GetBehaviour();
                                 behaviour?.ShowMessage(new TextItem("Ordinamento fallito", -1), messages);
 
                             }, CancellationToken);

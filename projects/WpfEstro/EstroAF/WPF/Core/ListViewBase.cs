@@ -504,7 +504,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 // The Closed handler is detached before the rebuild and attached again afterwards,
                 // so it is hooked exactly once however many merges occur. It also ends up on
-                // whichever menu instance is assigned at 505.
+                // whichever menu instance AppenContextMenuItems returns and the button is given.
                 this.mBtnGridAction.ContextMenu.Closed -= new RoutedEventHandler(mGriActionButtonContextMenu_ContextMenuClosed);
             }
 

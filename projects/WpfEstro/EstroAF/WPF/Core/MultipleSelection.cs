@@ -218,14 +218,14 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
                 if (values is not null)
                 {
-                    var l1 = values.ToList();
+                    var shownValues = values.ToList();
                     // MaxItems of zero or less means no limit. With MaxItems 2, "a,b,c" shows only
                     // a and b, while DataValue still holds all three.
                     if (MaxItems > 0)
                     {
-                        l1 = l1.Take(MaxItems).ToList();
+                        shownValues = shownValues.Take(MaxItems).ToList();
                     }
-                    foreach (var v in l1)
+                    foreach (var v in shownValues)
                     {
                         mItemsPanel.Children.Add(new MultipleSelectionItem()
                         {

@@ -121,8 +121,7 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
 
     private MessageList CheckEntityBeforeExport()
     {
-        MessageList messages = new MessageList();
-        return messages;
+        return new MessageList();
     }
 
     /// <summary>

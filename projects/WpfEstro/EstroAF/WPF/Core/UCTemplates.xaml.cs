@@ -148,10 +148,10 @@ namespace Pellarex.EstroAF.WPF.Core
             this.templateList.SelectedIndex = -1;
 
             // The list gets a new collection copied from the config. A new collection has its own
-            // default view, so a filter set by ReadTemplates2 on the previous one does not apply
+            // default view, so a filter set by ApplyTemplateFilter on the previous one does not apply
             // to it.
             this.SetValue(UCTemplates.TemplateEntitiesKey, new ObservableCollection<TemplateEntity>(this.mConfig.Templates));
-            this.ReadTemplates2();
+            this.ApplyTemplateFilter();
             // The initial selection is the default template. Failing that, it is the one named
             // "Base", and otherwise there is no selection.
             this.templateList.SelectedItem = this.mConfig.Templates.FirstOrDefault(template => template.TemplateDefault);
@@ -216,7 +216,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // The selection is cleared before the filter changes, and the first visible item is
             // selected after it.
             this.templateList.SelectedIndex = -1;
-            this.ReadTemplates2();
+            this.ApplyTemplateFilter();
             this.templateList.SelectedIndex = 0;
         }
 
@@ -329,11 +329,11 @@ namespace Pellarex.EstroAF.WPF.Core
         private void txtFilterTemplate_TextChanged(object sender, TextChangedEventArgs e)
         {
             this.templateList.SelectedIndex = -1;
-            this.ReadTemplates2();
+            this.ApplyTemplateFilter();
             this.templateList.SelectedIndex = 0;
         }
 
-        private void ReadTemplates2()
+        private void ApplyTemplateFilter()
         {
             // Filtering sets a predicate on the default view of the bound collection instead of
             // rebuilding the list. There is nothing to filter while ItemsSource is not set.
@@ -342,7 +342,6 @@ namespace Pellarex.EstroAF.WPF.Core
                 return;
 
             Predicate<object> filter = null;
-            var resultList = new List<TemplateEntity>();
             if (this.mConfig.Templates != null)
             {
                 var categoryFilter = this.categoryList.SelectedItem as TemplateFilterType;
@@ -440,7 +439,6 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 collection.Filter = filter;
             }
-            resultList = resultList.OrderBy(template => template.TemplateName).ToList<TemplateEntity>();
         }
 
         /// <summary>

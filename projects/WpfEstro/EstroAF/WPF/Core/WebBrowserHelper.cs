@@ -12,13 +12,11 @@ namespace Pellarex.EstroAF.WPF.Core
             int themeId = UserContextCore.Current.UserSettings?.Theme ?? 0;
 
             // Cookie names must match what the embedded pages read.
-            List<WebBrowserCookie> cookies = new List<WebBrowserCookie>()
+            return new List<WebBrowserCookie>()
             {
                 new WebBrowserCookie { Name = ".CryptedUserContext", Value = encripted },
                 new WebBrowserCookie { Name = ".UserTheme", Value = themeId.ToString() }
             };
-
-            return cookies;
         }
     }
 }

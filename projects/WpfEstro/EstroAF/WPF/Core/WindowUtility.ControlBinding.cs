@@ -398,8 +398,8 @@ namespace Pellarex.EstroAF.WPF.Core
                                         }
                                         else if (typeof(AbstractBindableEntity).IsAssignableFrom(fatherEntityProperty.PropertyType))
                                         {
-                                            PropertyInfo tmp = ReflectionHelper.GetProperty(uiWindowManager.GetType(), link.EntityProperty, -1);
-                                            if (tmp == null)
+                                            PropertyInfo slaveProperty = ReflectionHelper.GetProperty(uiWindowManager.GetType(), link.EntityProperty, -1);
+                                            if (slaveProperty == null)
                                             {
                                                 messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dello Slave {2} non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty, fatherEntityProperty.Name));
                                                 continue;

@@ -176,19 +176,19 @@ namespace Pellarex.EstroAF.WPF.Core
 
             try
             {
-                var properties2 = entityTo.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                var targetProperties = entityTo.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                                     .Select(a => new { Name = a.Name, PropertyInfo = a, CustomAttributes = a.GetCustomAttributes(typeof(MapInputPropertyAttribute), true).Cast<MapInputPropertyAttribute>() });
                 debugStep = 1;
-                if (properties2 != null)
+                if (targetProperties != null)
                 {
                     // Each attribute makes its own copy in turn. With several attributes on one
                     // property, the last readable match is the value that stays.
-                    properties2 = properties2.Where(a => a.CustomAttributes.Count() > 0 && a.PropertyInfo.CanWrite);
+                    targetProperties = targetProperties.Where(a => a.CustomAttributes.Count() > 0 && a.PropertyInfo.CanWrite);
                 }
 
                 var properties = entityFrom.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
                 debugStep = 2;
-                foreach (var p in properties2)
+                foreach (var p in targetProperties)
                 {
                     foreach (string destinationProperty in p.CustomAttributes.Select(a => a.SourcePropertyName))
                     {

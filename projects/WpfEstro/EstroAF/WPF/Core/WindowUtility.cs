@@ -332,9 +332,9 @@ namespace Pellarex.EstroAF.WPF.Core
                                                       MessageList bindingErrors,
                                                       ItemWindowBase windowBase)
         {
-            FrameworkElement listControl1 = listControl as FrameworkElement;
+            FrameworkElement listElement = listControl as FrameworkElement;
 
-            if (((UIManagerBase)listControl1.DataContext).Entity is AbstractCardEntity)
+            if (((UIManagerBase)listElement.DataContext).Entity is AbstractCardEntity)
             {
                 CardConfig cardConfig = (CardConfig)(object)windowBase.GetTemplateConfig();
                 UIGridContainer gridContainer = cardConfig?.Extension.UIGridContainers.Where(a => a.ItemsSource.ToLower().Equals(listControl.AutoProperty.ToLower())).FirstOrDefault();
@@ -347,8 +347,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 Binding bin = new Binding($"Entity.AutoSlaves1N[{tokenSlaveName}]");
                 bin.Mode = BindingMode.Default;
  
-                BindingExpression b = (BindingExpression) BindingOperations.SetBinding(listControl1, ItemsControl.ItemsSourceProperty, bin);
-                if(listControl1 is ESGrid grid)
+                BindingExpression b = (BindingExpression) BindingOperations.SetBinding(listElement, ItemsControl.ItemsSourceProperty, bin);
+                if(listElement is ESGrid grid)
                 {
                     if(cardConfig!=null && cardConfig.Slaves.ContainsKey(tokenSlaveName))                        
                     {

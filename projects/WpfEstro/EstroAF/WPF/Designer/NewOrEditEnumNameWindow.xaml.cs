@@ -274,7 +274,6 @@ namespace Pellarex.EstroAF.WPF.Designer
 
         private void ForceEditModeOnValues()
         {
-            var currentCell = dgValues.CurrentCell;
             dgValues.BeginEdit();
         }
 

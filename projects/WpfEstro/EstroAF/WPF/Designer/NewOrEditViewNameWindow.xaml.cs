@@ -132,13 +132,12 @@ namespace Pellarex.EstroAF.WPF.Designer {
         }
 
         private ViewNameEntity CreateNewViewNameEntity() {
-            var entity = new ViewNameEntity() {
+            return new ViewNameEntity() {
                 IsFromScript = true,
                 Keys = new List<ViewNameKeyEntity>(),
                 ListNameEntities = new List<ViewListNameEntity>(),
                 State = EntityState.Added
             };
-            return entity;
         }
 
         /// <summary>

@@ -234,8 +234,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
         private ScriptCheckResult CheckScriptEditorResult(ScriptEditorDefinition definition)
         {
-            var result = this.mDAL.Check(definition);
-            return result;
+            return this.mDAL.Check(definition);
         }
 
         private ResultEntity SaveScriptEditorResult(ScriptEditorDefinition definition)

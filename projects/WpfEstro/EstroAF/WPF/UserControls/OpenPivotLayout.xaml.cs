@@ -80,10 +80,10 @@ using Pellarex.EstroAF.WPF.Core;
 							command.Processed = true;
 							return null;
 						case "CMMakeDefault":
-							PivotDataQuerySettingVisualize lay2 = lstLayouts.SelectedItem as PivotDataQuerySettingVisualize;
-							if (lay2 != null)
+							PivotDataQuerySettingVisualize selectedLayout = lstLayouts.SelectedItem as PivotDataQuerySettingVisualize;
+							if (selectedLayout != null)
 							{
-								mServiceClient.MakeSettingDefault(lay2.LayoutName,
+								mServiceClient.MakeSettingDefault(selectedLayout.LayoutName,
 									() =>
 									{
 										// Only one layout may be flagged as default, so every flag
@@ -93,7 +93,7 @@ using Pellarex.EstroAF.WPF.Core;
 										{
 											layout.IsDefault = false;
 										}
-										lay2.IsDefault = true;
+										selectedLayout.IsDefault = true;
 									});
 							}
 							command.Processed = true;

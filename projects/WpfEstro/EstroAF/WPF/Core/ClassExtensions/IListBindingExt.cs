@@ -118,11 +118,9 @@ namespace Pellarex.EstroAF.WPF.Core.ClassExtensions
 
             // Definitions are built only for selected properties without a XAML counterpart. Union
             // drops repeats under the default equality, and the result is ordered by Property.
-            var definizioniMarged = ColumnDefinitionBuilder.CreateDefinitions(selectedProperties.Cast<ColumnDefintionInfo>().Where(
+            return ColumnDefinitionBuilder.CreateDefinitions(selectedProperties.Cast<ColumnDefintionInfo>().Where(
                                     a => existingOrPredefined.FirstOrDefault(b => b.Property == a.Property) == null).ToList(), true).Union(
                                     existingOrPredefined).OrderBy(a => a.Property).ToList();
-
-            return definizioniMarged;
         }
 
         /// <summary>
