@@ -36,7 +36,7 @@ namespace Configurator
         {
             ResultEntity result = null;
 
-            DataDB db = DataDBFactory.DBCreate();
+            DataDBFactory.DBCreate();
 
             if (actionName == "ApplyFix")
             {

@@ -46,8 +46,6 @@ namespace Configurator
 
         protected override void OnAction(string action)
         {
-            DataParameters sendValue = new DataParameters();
-
             if (action == "Ok")
             {
 

@@ -150,12 +150,12 @@ namespace Configurator
                 Entity.ExistingUser = cfg.User;
                 Entity.ExistingPassword = cfg.Password;
 
-                var result2 = mServerCommand.ExecuteAction("LoadSQLServerPaths", Entity);
-                if (result2 != null && !result2.MessageList.HasErrors)
+                var pathsResult = mServerCommand.ExecuteAction("LoadSQLServerPaths", Entity);
+                if (pathsResult != null && !pathsResult.MessageList.HasErrors)
                 {
-                    var cfg2 = result2 as SQLServerPathsResult;
-                    Entity.BackupPath = cfg2.BackupPath;
-                    Entity.DataPath = cfg2.DataPath;
+                    var sqlServerPaths = pathsResult as SQLServerPathsResult;
+                    Entity.BackupPath = sqlServerPaths.BackupPath;
+                    Entity.DataPath = sqlServerPaths.DataPath;
 
 
                 }

@@ -40,7 +40,6 @@ namespace Configurator
             switch (actionName)
             {
                 case "Execute":
-                    var table = new DataTable();
                     var db = DataDBFactory.DBCreate(AppConfig.GetDBSource(Entity.DBSource, UserContextCore.Current.IdTenant));
                     try
                     {

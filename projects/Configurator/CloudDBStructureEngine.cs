@@ -33,7 +33,6 @@ namespace Configurator
             switch (actionName)
             {
                 case "Execute":
-                    var table = new System.Data.DataTable();
                     var db = DataDBFactory.DBCreate(AppConfig.GetDBSource(Entity.DBSource, UserContextCore.Current.IdTenant));
                     if (!db.IsTranctionActive && !db.IsConnectionOpened)
                     {

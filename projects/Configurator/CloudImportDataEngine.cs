@@ -103,7 +103,7 @@ namespace Configurator
 
 
                             var derivationDbInfo = AppConfig.GetDBSource(Entity.ExistingDBSource, UserContextCore.Current.IdTenant);
-                            DataDBFactory.DBCreate(((object)ConfigurationManager.ConnectionStrings["AppConfig"]).ToString());
+                            DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
                             DataDBFactory.DBCreate(DataDBType.SqlServer, derivationDbInfo.Server, "master", derivationDbInfo.User, derivationDbInfo.Password);
 
                               

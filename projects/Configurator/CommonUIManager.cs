@@ -23,7 +23,7 @@ namespace Configurator
             // The invalid file-name characters are escaped into one literal character class. A
             // single one anywhere fails, so "report:1" is rejected on Windows.
             string strRegex = Regex.Escape(new string(Path.GetInvalidFileNameChars()));
-            Regex re = new Regex(String.Format("[{0}]+", (object)strRegex));
+            Regex re = new Regex(String.Format("[{0}]+", strRegex));
             if (re.IsMatch(testName))
             {
                 return false;

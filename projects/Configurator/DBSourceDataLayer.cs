@@ -178,7 +178,7 @@ namespace Configurator
         {
             ResultEntity resultEntity = new ResultEntity();
             string appVersion = Pellarex.EstroAF.Core.VersionHelper.ReadApplicationRelease();
-            string appConfigVersion = Pellarex.EstroAF.Core.VersionHelper.ReadAppConfigReleaseDatabase(null);
+            Pellarex.EstroAF.Core.VersionHelper.ReadAppConfigReleaseDatabase(null);
             string remoteDBVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, result.Server, result.Database, result.User, Base64Helper.Encrypt(result.Password), result.CommandTimeOut));
             VersionEnum versionResult = Pellarex.EstroAF.Core.VersionHelper.CheckVersions(appVersion, remoteDBVersion, false);
             // Equal versions on a non-release database build are still treated as a fix package,
@@ -314,14 +314,12 @@ namespace Configurator
         public string GetDBRelease(string dbSourceName)
         {
             DBSourceInfoResult dbInfo = GetDBSourceInformation(dbSourceName);
-            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password),dbInfo.CommandTimeOut));            
-            return dbVersion;
+            return Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password),dbInfo.CommandTimeOut));            
         }
 
         public string GetDBRelease(DBSourceInfoResult dbSourceInfo)
         {
-            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbSourceInfo.Server, dbSourceInfo.Database, dbSourceInfo.User, Base64Helper.Encrypt(dbSourceInfo.Password)));
-            return dbVersion;
+            return Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbSourceInfo.Server, dbSourceInfo.Database, dbSourceInfo.User, Base64Helper.Encrypt(dbSourceInfo.Password)));
         }
 
         #endregion

@@ -523,7 +523,6 @@ namespace Configurator
 				throw new Exception("Fix", e);
 			}
 
-			StringLog trackExtLog = new StringLog();
 			try
 			{
 				var result = dataLayer.ApplyExtensionSql(sqlRelease);

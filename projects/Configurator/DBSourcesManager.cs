@@ -360,10 +360,10 @@ namespace Configurator
                     if (!string.IsNullOrEmpty(mLastTestEmailReceiver))
                         parameter.Receiver = mLastTestEmailReceiver;
                     // Both a closed dialog and an empty receiver count as cancelled.
-                    TestSendMailResultEntity result2 = (TestSendMailResultEntity) ClientCommand.ShowModal("TestSendMail", parameter);
-                    if (result2 != null && !string.IsNullOrEmpty(result2.Receiver))
+                    TestSendMailResultEntity testMailResult = (TestSendMailResultEntity) ClientCommand.ShowModal("TestSendMail", parameter);
+                    if (testMailResult != null && !string.IsNullOrEmpty(testMailResult.Receiver))
                     {
-                        DoTestMail(result2.MailType, result2.Receiver);
+                        DoTestMail(testMailResult.MailType, testMailResult.Receiver);
                     }
                     else
                     {

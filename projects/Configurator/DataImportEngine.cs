@@ -45,20 +45,20 @@ namespace Configurator
             {
                 DBSourceDataLayer dataLayer = CreateDataLayer<DBSourceDataLayer>("DBSourceDataLayer");
                 DBSourceInfoResult dest = dataLayer.GetDBSourceInformation(Entity.Destination);
-                DBSourceInfoResult sour = dataLayer.GetDBSourceInformation(Entity.Source);
+                DBSourceInfoResult source = dataLayer.GetDBSourceInformation(Entity.Source);
 
                 string destServer = dest.Server.ToLower();
-                string sourServer = sour.Server.ToLower();
+                string sourceServer = source.Server.ToLower();
 
                 // If either server name is blank, no check is made and no error is added.
-                if (!string.IsNullOrWhiteSpace(destServer) && !string.IsNullOrWhiteSpace(sourServer))
+                if (!string.IsNullOrWhiteSpace(destServer) && !string.IsNullOrWhiteSpace(sourceServer))
                 {
                     // The comparison ignores case, and "(local)" becomes this machine's host name,
                     // so "(local)\inst" and "<hostname>\inst" count as the same server.
                     destServer = destServer.Replace("(local)", Dns.GetHostName().ToLower()).Trim();
-                    sourServer = sourServer.Replace("(local)", Dns.GetHostName().ToLower()).Trim();
+                    sourceServer = sourceServer.Replace("(local)", Dns.GetHostName().ToLower()).Trim();
 
-                    if (destServer != sourServer)
+                    if (destServer != sourceServer)
                     {
                         messageList.Add(new MessageItem("Impossibile continuare, le aziende di Sorgente e Destinazione non si trovano sullo stesso Server SQL", -1, MessageType.Error));
                     }
@@ -115,7 +115,7 @@ namespace Configurator
             }
 
             DBSourceInfoResult _dbs = CreateDataLayer<DBSourceDataLayer>("DBSourceDataLayer").GetDBSourceInformation(entity.Source);
-            string _pswDecrypt = Base64Helper.Encrypt(_dbs.Password);
+            string encryptedPassword = Base64Helper.Encrypt(_dbs.Password);
             bool isMultiTenant = false;
             if (UserContextCore.Current.IdTenant != 1)
             {
@@ -128,7 +128,7 @@ namespace Configurator
 
             // The timeout is the larger of the configurator operation timeout and the data source
             // command timeout; 300 and 60 give 300.
-            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, _dbs.Server, _dbs.Database, _dbs.User, _pswDecrypt, Math.Max(_params.ConfiguratorOperationTimeout, _dbs.CommandTimeOut));
+            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, _dbs.Server, _dbs.Database, _dbs.User, encryptedPassword, Math.Max(_params.ConfiguratorOperationTimeout, _dbs.CommandTimeOut));
 
             DataTable dt = null;
             StringBuilder sb = null;
@@ -346,13 +346,13 @@ namespace Configurator
 
             StringBuilder strSel = new StringBuilder();
             StringBuilder strIntoSel = new StringBuilder();
-            bool fieldSetak = false;
+            bool copyField = false;
 
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    fieldSetak = true;
+                    copyField = true;
 
                     // These flags are checked for every table in the run, not only the numbering
                     // tables. If any one is set, these "last number/date" columns are not copied
@@ -369,11 +369,11 @@ namespace Configurator
                             dr.GetField<string>("Campo") == "UltimoNr" ||
                             dr.GetField<string>("Campo") == "UltimoNumero")
                         {
-                            fieldSetak = false;
+                            copyField = false;
                         }
                     }
 
-                    if (fieldSetak)
+                    if (copyField)
                     {
                         if (strSel.Length > 0)
                         {

@@ -129,8 +129,8 @@ namespace Configurator
                 // Template names are compared exactly, so case matters here, unlike filter fields.
                 // Templates without a name fall into one group and are reported as a duplicate of
                 // each other.
-                var dupT = this.Templates.GroupBy(a => a.TemplateName).Where(a => a.Count() > 1).ToList();
-                foreach(var item in dupT)
+                var duplicateTemplates = this.Templates.GroupBy(a => a.TemplateName).Where(a => a.Count() > 1).ToList();
+                foreach(var item in duplicateTemplates)
                 {
                     messageList.Add(new MessageItem("Esiste già un template con nome {0}", -1, MessageType.Error, item.Key));
                 }

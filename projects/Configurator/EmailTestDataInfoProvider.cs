@@ -89,8 +89,7 @@ namespace Configurator
 			parameterBag.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 			parameterBag.Add(new DataParameter("@DBSource", DataType.String, dbsource));
 			var db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
-			var layout = db.ExecuteScalar<string>(query, parameterBag);
-			return layout;
+			return db.ExecuteScalar<string>(query, parameterBag);
 		}
 
 		private string GetSignature(string body, string dbsource, string username)
@@ -120,8 +119,7 @@ namespace Configurator
 				parameterBag.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 				parameterBag.Add(new DataParameter("@DBSource", DataType.String, dbsource));
 				var db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
-				var signature = db.ExecuteScalar<string>(query, parameterBag);
-				return signature;
+				return db.ExecuteScalar<string>(query, parameterBag);
 			}
 			return string.Empty;
 		}

@@ -63,11 +63,11 @@ namespace Configurator
             switch (action)
             {
                 case "Save":
-                    var resu = mServerCommand.ExecuteAction("GenerateCustomizationZip", Entity);
+                    var result = mServerCommand.ExecuteAction("GenerateCustomizationZip", Entity);
                     // The download runs only when the server reported no errors and returned a zip
                     // path. Afterwards the local path is cleared and every item is reselected for
                     // the next export.
-                    if (!resu.MessageList.HasErrors && !string.IsNullOrEmpty(Entity.ZipFileOnServer))
+                    if (!result.MessageList.HasErrors && !string.IsNullOrEmpty(Entity.ZipFileOnServer))
                     {
                         DownloadZipFile();
                         ClientCommand.ShowUserMessage(new TextItem("Esportazione terminata", -1));

@@ -69,7 +69,6 @@ namespace Configurator
 
         protected override void OnDataChanged(DataChangedEventArgs e)
         {
-            var prop = e.Property;
             base.OnDataChanged(e);
         }
 

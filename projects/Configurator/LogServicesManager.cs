@@ -61,7 +61,6 @@ namespace Configurator
 
         protected override void OnAction(string action)
         {
-            DataParameters pars = new DataParameters();
             if (action == UserActionCore.Refresh)
             {
                 mServerCommand.ExecuteAction(UserActionCore.Refresh, Entity);

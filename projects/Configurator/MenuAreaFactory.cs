@@ -366,7 +366,7 @@ namespace Configurator
         {
             bool isMultitenant = Convert.ToBoolean(AppSettings["IsMultiTenant"]);
 
-            var menuArea = new MenuArea()
+            return new MenuArea()
             {
                 Title = "Servizi Online",
                 TitleImage = @"/Images/back.png",
@@ -380,7 +380,6 @@ namespace Configurator
                         }
                     }
             };
-            return menuArea;
         }
 
         /// <summary>

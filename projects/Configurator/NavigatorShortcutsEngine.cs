@@ -76,10 +76,10 @@ namespace Configurator
                     break;
                 case CardEntityState.Added:
                 case CardEntityState.Modified:
-                    var contySource = new XElement("AddShortCut",
+                    var shortcutNode = new XElement("AddShortCut",
                                 new XAttribute("Name", Entity.MenuItem),
                                 new XAttribute("Description", Entity.Description));
-                    XDocumentHelper.SubstituteNode(nodeToUpdate, contySource, shortcuts);
+                    XDocumentHelper.SubstituteNode(nodeToUpdate, shortcutNode, shortcuts);
                     break;
                 case CardEntityState.Deleted:
                     nodeToUpdate.Remove();

@@ -167,8 +167,8 @@ namespace Configurator
                     /* Rimuoviamo anche il feed se non è un override*/
                     if (Entity.Override == false)
                     {
-                        var shourceNode = sdpConfigXML.XPathSelectElements("//RestServices/DBSource/ODataFeedService[@FeedName='" + Entity.FeedName + "']");
-                        shourceNode?.Remove();
+                        var feedNodes = sdpConfigXML.XPathSelectElements("//RestServices/DBSource/ODataFeedService[@FeedName='" + Entity.FeedName + "']");
+                        feedNodes?.Remove();
                     }
                     break;
                 default:

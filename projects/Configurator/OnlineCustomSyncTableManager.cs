@@ -128,11 +128,11 @@ namespace Configurator
 					break;
 
 				case "RemoveTable":
-					var swap = RigheDescriptor.CurrentItem as ImportTableEntity;
+					var currentTable = RigheDescriptor.CurrentItem as ImportTableEntity;
 					// The lock is checked again, so a locked row is never removed even if
 					// OnBeforeAction let the action through.
-					if (swap != null && !swap.Locked)					
-						Entity.Righe.Remove(swap);
+					if (currentTable != null && !currentTable.Locked)					
+						Entity.Righe.Remove(currentTable);
 					break;
 
 				case "Ok":

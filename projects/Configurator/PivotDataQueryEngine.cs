@@ -169,10 +169,10 @@ namespace Configurator
                 case CardEntityState.Modified:
                 case CardEntityState.Added:
                     {
-                        string dbSources2 = string.Empty;
+                        string dbSourcesAttribute = string.Empty;
                         if (Entity.DBSources != "Tutte")
                         {
-                            dbSources2 = Entity.DBSources;
+                            dbSourcesAttribute = Entity.DBSources;
                         }
 
                         XElement theNode = XDocumentHelper.SubstituteNode(pivotNode, new XElement("PivotDataQuery",
@@ -180,7 +180,7 @@ namespace Configurator
                             new XAttribute("SDP", true),
                             new XAttribute("Description", Entity.Description),
                             new XAttribute("Parent", Entity.Parent),
-                            XDocumentHelper.CreatOptionalAttribute("DBSources", dbSources2),
+                            XDocumentHelper.CreatOptionalAttribute("DBSources", dbSourcesAttribute),
                             XDocumentHelper.CreatOptionalAttribute("Enabled", Entity.Enabled, true)), rootNode);
 
                         XDocumentHelper.AddNodeWithIndent(theNode, new XElement("Query", new XAttribute("Sql", Entity.Sql)));

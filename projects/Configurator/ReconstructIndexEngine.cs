@@ -76,9 +76,9 @@ namespace Configurator
                             log.Info("Inizio operazione di RICOSTRUZIONE DEGLI INDICI del database.");
                             DataTable tables = new DataTable();
                             db.ExecuteRead(tables, "SELECT table_name FROM information_schema.tables WHERE table_type = 'base table'");
-                            foreach (DataRow table1 in tables.Rows)
+                            foreach (DataRow tableRow in tables.Rows)
                             {
-                                string tablename = Convert.ToString(table1["table_name"]);
+                                string tablename = Convert.ToString(tableRow["table_name"]);
                                 log.Info(string.Format("\tricostruzione indici tabella {0}", tablename));
                                 db.ExecuteCommand(string.Format("ALTER INDEX ALL ON [{0}] REBUILD", tablename.Replace("]", "]]")));
                             }
@@ -86,8 +86,8 @@ namespace Configurator
                             SafeTruncateTable(db, log);
 
                             log.Info("Inizio operazione di SHRINK del database.");
-                            string shrinkFile1 = "DBCC SHRINKDATABASE ('" + dbSource.DatabaseName.Replace("'", "''") + "', TRUNCATEONLY); ";
-                            db.ExecuteCommand(shrinkFile1);
+                            string shrinkDatabase = "DBCC SHRINKDATABASE ('" + dbSource.DatabaseName.Replace("'", "''") + "', TRUNCATEONLY); ";
+                            db.ExecuteCommand(shrinkDatabase);
 
                             log.Info("Inizio operazione di Aggiornamento delle STATISTICHE del database.");
                             string updateStatistics = "EXEC sp_updatestats;";
@@ -145,12 +145,12 @@ namespace Configurator
                     sql.AppendFormat("FROM {0} ", Entity.ReconstructIndexTable);
                     sql.Append("ORDER BY IdColumn DESC ");
 
-                    CloudImportDBLogItemEntity result2 = DataDBFactory.DBCreate().ExecuteRead<CloudImportDBLogItemEntity>(sql.ToString());
-                    if (result2 != null)
+                    CloudImportDBLogItemEntity logItem = DataDBFactory.DBCreate().ExecuteRead<CloudImportDBLogItemEntity>(sql.ToString());
+                    if (logItem != null)
                     {
-                        result.Data.Add("OperationEnded", result2.Success);
-                        result.Data.Add("ErrorOccurred", !result2.Success);
-                        result.Data.Add("LogContent", result2.Log.Replace(Environment.NewLine, "[@rn]"));
+                        result.Data.Add("OperationEnded", logItem.Success);
+                        result.Data.Add("ErrorOccurred", !logItem.Success);
+                        result.Data.Add("LogContent", logItem.Log.Replace(Environment.NewLine, "[@rn]"));
                     }
                     else
                     {
@@ -187,9 +187,9 @@ namespace Configurator
             {
                 DataTable tables = new DataTable();
                 db.ExecuteRead(tables, "SELECT table_name FROM information_schema.tables WHERE table_name Like '[_]MAGIndiciMagazzino' OR table_name LIKE '[_]TMP%' OR table_name LIKE '[_]RPT%'");
-                foreach (DataRow table1 in tables.Rows)
+                foreach (DataRow tableRow in tables.Rows)
                 {
-                    tablename = Convert.ToString(table1["table_name"]);
+                    tablename = Convert.ToString(tableRow["table_name"]);
                     log.Info(string.Format("\tTRUNCATE della tabella {0}", tablename));
                     db.ExecuteCommand(string.Format("TRUNCATE TABLE [{0}] ", tablename.Replace("]", "]]")));
                 }

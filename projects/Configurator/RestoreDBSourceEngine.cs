@@ -207,12 +207,12 @@ namespace Configurator
         /// </summary>
         private void SetDatabaseCompatibility(string dbSource, DBSourceDataLayer sourceDL)
         {
-            DBSourceInfoResult result2 = sourceDL.GetDBSourceInformation(dbSource);
-            if (result2.ServerProductVersion > result2.DatabaseCompatibilityLevel)
+            DBSourceInfoResult sourceInfo = sourceDL.GetDBSourceInformation(dbSource);
+            if (sourceInfo.ServerProductVersion > sourceInfo.DatabaseCompatibilityLevel)
             {
                 DatabaseInfo dbInfo = AppConfig.GetDBSource(dbSource, UserContextCore.Current.IdTenant);
                 DataDB db = DataDBFactory.DBCreate(dbInfo);
-                sourceDL.SetCompatibilityLevel(db, dbInfo.DatabaseName, result2.ServerProductVersion);
+                sourceDL.SetCompatibilityLevel(db, dbInfo.DatabaseName, sourceInfo.ServerProductVersion);
             }
         }
 

@@ -42,12 +42,12 @@ namespace Configurator
                     sql.AppendFormat("FROM {0} ", Entity.RestoreZalnolioTable);
                     sql.Append("ORDER BY IdColumn DESC ");
 
-                    CloudImportDBLogItemEntity result2 = DataDBFactory.DBCreate().ExecuteRead<CloudImportDBLogItemEntity>(sql.ToString());
-                    if (result2 != null)
+                    CloudImportDBLogItemEntity logItem = DataDBFactory.DBCreate().ExecuteRead<CloudImportDBLogItemEntity>(sql.ToString());
+                    if (logItem != null)
                     {
-                        result.Data.Add("OperationEnded", result2.Success);
-                        result.Data.Add("ErrorOccurred", !result2.Success);
-                        result.Data.Add("LogContent", result2.Log.Replace(Environment.NewLine, "[@rn]"));
+                        result.Data.Add("OperationEnded", logItem.Success);
+                        result.Data.Add("ErrorOccurred", !logItem.Success);
+                        result.Data.Add("LogContent", logItem.Log.Replace(Environment.NewLine, "[@rn]"));
                     }
                     else
                     {

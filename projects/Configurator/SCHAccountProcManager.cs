@@ -55,7 +55,6 @@ namespace Configurator
 
         protected override void OnAction(string action)
         {
-            DataParameters param = new DataParameters();
             switch (action)
             {
                 case "Execute":

@@ -360,11 +360,11 @@ namespace Configurator
             // Shown when the SDP flag is false, the same condition that blocks Modify and Delete.
             if (!this.Entity.SDP)
             {
-                MessageList messaggio2 = new MessageList()
+                MessageList messaggioNonSDP = new MessageList()
                 {
                     new MessageItem("Questa card è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", -1, Pellarex.EstroAF.MessageType.Info),
                 };
-                this.ClientCommand.ShowUserMessage(new TextItem("Operazione di modifica non consentita", -1), messaggio2);
+                this.ClientCommand.ShowUserMessage(new TextItem("Operazione di modifica non consentita", -1), messaggioNonSDP);
             }
             #endregion
         }

@@ -202,10 +202,10 @@ namespace Configurator
                 // The list is reset first, so an invalid server result leaves it empty instead of
                 // keeping the previous Item's actions.
                 Entity.OverrideActions = new ObservableList<SDPOverrideActionRow>();
-                var asrsult = AlbeTorConfigurator.GetOverrideActions(mServerCommand.AlbeTor, Entity.Item);
+                var overrideActionsResult = AlbeTorConfigurator.GetOverrideActions(mServerCommand.AlbeTor, Entity.Item);
 
-                if (asrsult.IsValid)
-                    Entity.OverrideActions = asrsult.OverrideActions;
+                if (overrideActionsResult.IsValid)
+                    Entity.OverrideActions = overrideActionsResult.OverrideActions;
             }
         }
 

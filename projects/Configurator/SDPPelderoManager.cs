@@ -99,9 +99,9 @@ namespace Configurator
                 case "ExtendCustomFile":
                     // Extending has the same rule as the designer, but it does not need an
                     // original report file.
-                    bool isSaveOrEdit1 = (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified);
-                    SDPTxtFileRow currentRow1 = TXTRowGrid.CurrentItem as SDPTxtFileRow;
-                    return currentRow1?.ViewerType == ReportViewerType.None && isSaveOrEdit1;
+                    bool isModifiedForExtend = (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified);
+                    SDPTxtFileRow currentRowExtend = TXTRowGrid.CurrentItem as SDPTxtFileRow;
+                    return currentRowExtend?.ViewerType == ReportViewerType.None && isModifiedForExtend;
             }
             return base.OnAllowAction(action);
         }

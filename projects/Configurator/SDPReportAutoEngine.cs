@@ -214,7 +214,7 @@ namespace Configurator
                     SaveReportFile(this.Entity.ReportFileName, this.Entity.ReportFileBuffer, string.Empty, mDestinationBaseFilename, this.Entity.ViewerType);
 
                     XElement eFiles = XDocumentHelper.AddNodeWithIndent(eReportAuto, new XElement("Files"));
-                    XElement eAddFile = XDocumentHelper.AddNodeWithIndent(eFiles, new XElement("AddFile",
+                    XDocumentHelper.AddNodeWithIndent(eFiles, new XElement("AddFile",
                         new XAttribute("Description", this.Entity.Description),
                         new XAttribute("RptUserFile", relFilename)));
 

@@ -239,18 +239,18 @@ namespace Configurator
                     // The designer is offered only for DevExpress reports, only in an editable
                     // state, and only on a row with a Name. Name is the last fallback for the
                     // source report in ShowReportDesignerCore.
-                    bool motion = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
+                    bool isModified = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
                     var currentCustomFile = ReportFileListDescriptor.CurrentItem as SDPCustomFileRow;
-                    if (Entity.ViewerType == ReportViewerType.DE && motion)
+                    if (Entity.ViewerType == ReportViewerType.DE && isModified)
                     {
                         return !String.IsNullOrWhiteSpace(currentCustomFile?.Name);
                     }
                     return false;
 
                 case "ExtendCustomFile":
-                    bool motion2 = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
+                    bool isModifiedForExtend = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
                     // Extending needs only a current custom file row, not a Name.
-                    return (Entity.ViewerType == ReportViewerType.DE && motion2 && ReportFileListDescriptor.CurrentItem is SDPCustomFileRow);
+                    return (Entity.ViewerType == ReportViewerType.DE && isModifiedForExtend && ReportFileListDescriptor.CurrentItem is SDPCustomFileRow);
 
                 default:
                     return base.OnAllowAction(action);

@@ -147,10 +147,10 @@ namespace Configurator
                     }
                     return false;
                 case "Execute":
-                    var riga2 = Righe.CurrentItem as SOMapDBSourceRiga;
+                    var currentRiga = Righe.CurrentItem as SOMapDBSourceRiga;
                     // Execute is refused while the current row already has a premise source and is
                     // mapped. Otherwise it follows the strong-password rule below.
-                    if (riga2 != null && !string.IsNullOrEmpty(riga2.PremiseDBSource) && !riga2.IsToMap)
+                    if (currentRiga != null && !string.IsNullOrEmpty(currentRiga.PremiseDBSource) && !currentRiga.IsToMap)
                         return false;
                     break;
                 default:

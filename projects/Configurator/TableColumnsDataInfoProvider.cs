@@ -46,8 +46,7 @@ namespace Configurator
                     Type = dataColumn.DataType.ToString()
                 });
             }
-            var items = resultItems.ToArray();
-            return items;
+            return resultItems.ToArray();
         }
 
     }

@@ -250,8 +250,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
         string CreateTemplateDatabaseName(DatabaseInfo targetDatabaseInfo)
         {
             // For example, database Sales gives "_0_template_Sales".
-            var templateDatabaseName = $"_0_template_{targetDatabaseInfo.DatabaseName}";
-            return templateDatabaseName;
+            return $"_0_template_{targetDatabaseInfo.DatabaseName}";
         }
 
         string CreatePreUpdateBackupName(DatabaseInfo targetDatabaseInfo)

@@ -70,7 +70,6 @@ namespace Configurator
 
 		protected override void OnAction(string action)
 		{
-			DataParameters dp = new DataParameters();
 			switch (action)
 			{
 				case "RefreshData":
@@ -106,8 +105,7 @@ namespace Configurator
 			string dateTime = DateTime.Now.ToLongFormat(this.FormatInfoList["Data"]);
 
 
-			var msg = new TextItem("L'elenco si aggiorna automaticamente ogni {0} secondi oppure su richiesta premendo il tasto F5 (Ultima lettura: {1})", -1, TIMER_INTERVAL.ToString(), dateTime);
-			return msg;
+			return new TextItem("L'elenco si aggiorna automaticamente ogni {0} secondi oppure su richiesta premendo il tasto F5 (Ultima lettura: {1})", -1, TIMER_INTERVAL.ToString(), dateTime);
 		}
 
 		private void mTimer_Elapsed(object sender, ElapsedEventArgs e)

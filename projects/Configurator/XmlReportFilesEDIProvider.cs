@@ -29,8 +29,7 @@ namespace Configurator
 			// The "Item" parameter is cast to string and selects the reports. Only Item and Name
 			// are copied into the result, and an empty report list gives an empty array.
 			var reports = XmlDeploymentDAL.GetReports((string)base.Parameters.FindByName("Item").Value);
-            var result = reports.Select(f => new XmlReportFileEDI() { Item = f.Item, Name = f.Name }).ToArray();
-			return result;
+            return reports.Select(f => new XmlReportFileEDI() { Item = f.Item, Name = f.Name }).ToArray();
 		}
     }
 }

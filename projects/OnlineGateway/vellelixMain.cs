@@ -275,14 +275,13 @@ namespace OnlineGateway
 
                         // IDMessage and IDLog are echoed back unchanged, with an empty
                         // ResultEntity as the body.
-                        SendMessageReturn res = new SendMessageReturn
+                        return new SendMessageReturn
                         {
                             Json = Pellarex.EstroAF.JsonHelper.Serialize(new Pellarex.EstroAF.ResultEntity()),
                             IDMessage = par.IDMessage,
                             IDLog = par.IDLog,
                             OnPremiseExecutionMS = (DateTime.Now - start).TotalMilliseconds,
                         };
-                        return res;
                     }
                 default:
                     throw new NotSupportedException("Method " + par.Action);

@@ -88,8 +88,7 @@ namespace RestClientExecutables
 
         private string GetAthenticationUrl()
         {
-            var url = string.Format("api/Token/{0}/{1}",mIDCloud, mDbSource);
-            return url;
+            return string.Format("api/Token/{0}/{1}",mIDCloud, mDbSource);
         }
 
         private string GetTokenFile()
@@ -100,8 +99,7 @@ namespace RestClientExecutables
                 Directory.CreateDirectory(tempDir);
             }
 
-            var tokenFile = Path.Combine(tempDir, string.Format("{0}_{1}_resttoken.json", mDbSource, mIDCloud));
-            return tokenFile;
+            return Path.Combine(tempDir, string.Format("{0}_{1}_resttoken.json", mDbSource, mIDCloud));
         }
 
         private bool IsTokenValid()

@@ -28,9 +28,9 @@ namespace UpdateManager
                         HttpClientHelper.ThrowRestExceptionIfAny(resp.Result);
                         callback(HttpClientHelper.Get<T>(resp.Result));
                     }
-                    catch (Exception ex1)
+                    catch (Exception ex)
                     {
-                        exceptionCallback(ex1);
+                        exceptionCallback(ex);
                     }
                 });
             }

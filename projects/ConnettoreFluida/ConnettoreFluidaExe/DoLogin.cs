@@ -96,7 +96,6 @@ namespace Pellarex.ConnettoreFluidaExe
         {
             int tenant = Convert.ToInt32(args[4]);
             string dbsource = args[1];
-            string user = args[2];
 
             string fileName = "ConnettoreFluida";
 

@@ -21,23 +21,23 @@ namespace PJCALLib
 
         public void OnDateChanged()
         {
-            global::PJCALLib._ICalendarEvents_OnDateChangedEventHandler handler0;
+            global::PJCALLib._ICalendarEvents_OnDateChangedEventHandler handler;
             // The delegate is copied to a local before the null check so that a change to the
             // field between the check and the call cannot lead to invoking null.
-            handler0 = this.m_OnDateChangedDelegate;
-            if ((handler0 != null))
+            handler = this.m_OnDateChangedDelegate;
+            if ((handler != null))
             {
-                handler0();
+                handler();
             }
         }
 
         public void OnTabOrEnterClicked()
         {
-            global::PJCALLib._ICalendarEvents_OnTabOrEnterClickedEventHandler handler1;
-            handler1 = this.m_OnTabOrEnterClickedDelegate;
-            if ((handler1 != null))
+            global::PJCALLib._ICalendarEvents_OnTabOrEnterClickedEventHandler handler;
+            handler = this.m_OnTabOrEnterClickedDelegate;
+            if ((handler != null))
             {
-                handler1();
+                handler();
             }
         }
 

@@ -484,13 +484,13 @@ namespace MirrorTableSync.Engine
 
             // With no import tables the IN list is empty, which SQL Server rejects. The call then
             // throws and Sync records the error.
-            string sql1 = String.Join(", ", mirrorTable.ImportTables.Select(x => "'" + EscapeSql(x.TableName) + "'").ToArray());
+            string tableNames = String.Join(", ", mirrorTable.ImportTables.Select(x => "'" + EscapeSql(x.TableName) + "'").ToArray());
             // Matches user tables by name only, in any schema, and stops at the first partition
             // holding rows.
             string sql = @"select top 1 1 as Rowcnt    
 from sys.partitions a
 join sys.tables b on a.object_id=b.object_id
-where b.type='u' and a.rows <> 0 and b.name in (" + sql1 + ")";
+where b.type='u' and a.rows <> 0 and b.name in (" + tableNames + ")";
 
             int? rowcnt = dataDBSlave.ExecuteScalar<int?>(sql, (DataParameters)null);
             // No row means every listed table is empty, so the first sync may proceed.

@@ -120,9 +120,9 @@ namespace OndaSetup.Helpers
 
             // The PKCS#8 wrapper holds a PKCS#1 RSA structure; parsing it yields the CRT
             // components that RSAParameters needs.
-            var seq2 = (Asn1Sequence)Asn1Object.FromByteArray(info.PrivateKey.GetDerEncoded());
+            var privateKeySequence = (Asn1Sequence)Asn1Object.FromByteArray(info.PrivateKey.GetDerEncoded());
 
-            var rsa = RsaPrivateKeyStructure.GetInstance(seq2);
+            var rsa = RsaPrivateKeyStructure.GetInstance(privateKeySequence);
             var rsaparams = new RsaPrivateCrtKeyParameters(
             rsa.Modulus, rsa.PublicExponent, rsa.PrivateExponent, rsa.Prime1, rsa.Prime2, rsa.Exponent1, rsa.Exponent2, rsa.Coefficient);
 

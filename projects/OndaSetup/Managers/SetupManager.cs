@@ -84,7 +84,7 @@ namespace OndaSetup.Managers
         /// </summary>
         private static List<StepEntity<SetupStep>> GetInstallSteps()
         {
-            var steps = new List<StepEntity<SetupStep>>
+            return new List<StepEntity<SetupStep>>
             {
                 new StepEntity<SetupStep> { Step = SetupStep.Welcome, Description = "Benvenuto" },
                 new StepEntity<SetupStep> { Step = SetupStep.Requirements, Description = "Requisiti" },
@@ -95,7 +95,6 @@ namespace OndaSetup.Managers
                 new StepEntity<SetupStep> { Step = SetupStep.Execution, Description = "Installazione" },
                 new StepEntity<SetupStep> { Step = SetupStep.Ending, Description = "Conclusione" },
             };
-            return steps;
         }
 
         /// <summary>
@@ -104,13 +103,12 @@ namespace OndaSetup.Managers
         /// </summary>
         private static List<StepEntity<SetupStep>> GetUninstallSteps()
         {
-            var steps = new List<StepEntity<SetupStep>>
+            return new List<StepEntity<SetupStep>>
             {
                 new StepEntity<SetupStep> { Step = SetupStep.Welcome, Description = "Benvenuto" },
                 new StepEntity<SetupStep> { Step = SetupStep.Execution, Description = "Disinstallazione" },
                 new StepEntity<SetupStep> { Step = SetupStep.Ending, Description = "Conclusione" },
             };
-            return steps;
         }
 
         /// <summary>
@@ -120,16 +118,16 @@ namespace OndaSetup.Managers
         /// </summary>
         private void SetupEngine_SubStepChanged(object sender, SubStepChangedEventArgs args)
         {
-            string txt1, txt2;
+            string detailsText, separator;
             if (string.IsNullOrWhiteSpace(args.Details))
             {
-                txt1 = string.Empty;
-                txt2 = "...";
+                detailsText = string.Empty;
+                separator = "...";
             }
             else
             {
-                txt1 = args.Details + "...";
-                txt2 = ": ";
+                detailsText = args.Details + "...";
+                separator = ": ";
             }
 
             string subStepDescription;
@@ -177,7 +175,7 @@ namespace OndaSetup.Managers
 
             if (!string.IsNullOrWhiteSpace(subStepDescription))
             {
-                subStepDescription = subStepDescription + txt2 + txt1;
+                subStepDescription = subStepDescription + separator + detailsText;
             }
 
             Entity.SubStepDescription = subStepDescription;
@@ -408,8 +406,7 @@ namespace OndaSetup.Managers
                 case SetupStep.SqlServerInfo:
                     result = await this.RunAsync(() =>
                     {
-                        var r = mSetupEngine.CheckSqlServerConnection();
-                        return r;
+                        return mSetupEngine.CheckSqlServerConnection();
                     }, CancellationToken);
                     // HasErrors also counts warnings, so a warning keeps the wizard on this step.
                     // An Error message additionally triggers Fail below, which overrides this
@@ -429,8 +426,7 @@ namespace OndaSetup.Managers
                 case SetupStep.Execution:
                     result = await this.RunAsync(() =>
                     {
-                        var r = Entity.Uninstall ? mSetupEngine.Uninstall() : mSetupEngine.Install();
-                        return r;
+                        return Entity.Uninstall ? mSetupEngine.Uninstall() : mSetupEngine.Install();
                     }, CancellationToken);
                     // The index is left unchanged: on success the next entry is Ending. Errors
                     // lead through Fail to the same place, with the failure text.
@@ -477,16 +473,16 @@ namespace OndaSetup.Managers
         }
 
         /// <summary>
-        /// Messages are appended in order. A data key present in both results takes r2's value.
+        /// Messages are appended in order. A data key present in both results takes the source's value.
         /// </summary>
-        private ResultEntity MergeResults(ResultEntity r1, ResultEntity r2)
+        private ResultEntity MergeResults(ResultEntity target, ResultEntity source)
         {
-            if (r2.HasMessages) r1.MessageList.AddRange(r2.MessageList);
-            if (r2.HasData)
+            if (source.HasMessages) target.MessageList.AddRange(source.MessageList);
+            if (source.HasData)
             {
-                foreach (var item in r2.Data.Cast<System.Collections.Generic.KeyValuePair<string, object>>()) r1.Data[item.Key] = item.Value;
+                foreach (var item in source.Data.Cast<System.Collections.Generic.KeyValuePair<string, object>>()) target.Data[item.Key] = item.Value;
             }
-            return r1;
+            return target;
         }
 
         /// <summary>

@@ -138,12 +138,12 @@ namespace Pellarex.EstroAF
                         Thread.CurrentPrincipal = ctx;
                         string filename = null;
                         byte[] bytes_file = new byte[0];
-                        HttpContent file1 = provider.Contents.FirstOrDefault();
-                        if (file1 != null)
+                        HttpContent filePart = provider.Contents.FirstOrDefault();
+                        if (filePart != null)
                         {
-                            filename = file1.Headers.ContentDisposition.FileName ?? file1.Headers.ContentDisposition.Name;
+                            filename = filePart.Headers.ContentDisposition.FileName ?? filePart.Headers.ContentDisposition.Name;
                             filename = filename.Trim(new char[] { '"' });
-                            bytes_file = file1.ReadAsByteArrayAsync().Result;
+                            bytes_file = filePart.ReadAsByteArrayAsync().Result;
                             resultAsString = proxy.DMSSaveCardAttachment(itemName, pk, filename, bytes_file, IsPrimary, feAttachmentType, attachToEmailByDefault, ctx);
 
                         }

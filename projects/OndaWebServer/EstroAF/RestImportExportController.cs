@@ -37,12 +37,12 @@ namespace Pellarex.EstroAF
                             string filename = null;
                             string xml = null;
                             a.GetAwaiter().GetResult();
-                            var file1 = provider.Contents.FirstOrDefault();
-                            if (file1 != null)
+                            var filePart = provider.Contents.FirstOrDefault();
+                            if (filePart != null)
                             {
-                                filename = file1.Headers.ContentDisposition.FileName ?? file1.Headers.ContentDisposition.Name;
+                                filename = filePart.Headers.ContentDisposition.FileName ?? filePart.Headers.ContentDisposition.Name;
                                 filename = filename.Trim(new char[] { '"' });
-                                xml = file1.ReadAsStringAsync().Result;
+                                xml = filePart.ReadAsStringAsync().Result;
                                 json = proxy.ImportXml(itemName, timeout, filename, xml, ctx);
                             }
                         }
@@ -98,12 +98,12 @@ namespace Pellarex.EstroAF
                             string filename = null;
                             byte[] bytes_file = new byte[0];
                             a.GetAwaiter().GetResult();
-                            var file1 = provider.Contents.FirstOrDefault();
-                            if (file1 != null)
+                            var filePart = provider.Contents.FirstOrDefault();
+                            if (filePart != null)
                             {
-                                filename = file1.Headers.ContentDisposition.FileName ?? file1.Headers.ContentDisposition.Name;
+                                filename = filePart.Headers.ContentDisposition.FileName ?? filePart.Headers.ContentDisposition.Name;
                                 filename = filename.Trim(new char[] { '"' });
-                                bytes_file = file1.ReadAsByteArrayAsync().Result;
+                                bytes_file = filePart.ReadAsByteArrayAsync().Result;
                                 json = proxy.ImportExcel(itemName, timeout, filename, bytes_file, ctx);
                             }
                         }

@@ -340,8 +340,7 @@ namespace Pellarex.EstroAF
             {
                 // Built from the web root on every read rather than from the configuration, so it
                 // does not depend on mSettings being loaded.
-                var appServer = Path.Combine(SystemHelper.GetWWWRootFolder(), "AppServer");
-                return appServer;
+                return Path.Combine(SystemHelper.GetWWWRootFolder(), "AppServer");
             }
         }
 

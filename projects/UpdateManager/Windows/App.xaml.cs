@@ -457,10 +457,10 @@ namespace Pellarex.EstroAF
                                         manager.Log.Write("Esecuzione terminata: " + manager.Entity.Message);
                                         ewh.Set();
                                     },
-                                    ex1 =>
+                                    ex =>
                                     {
                                         manager.Log.Write("Esecuzione fallita, ultimo messaggio: " + manager.Entity.Message);
-                                        lastException = ex1;
+                                        lastException = ex;
 
                                         ewh.Set();
                                     });

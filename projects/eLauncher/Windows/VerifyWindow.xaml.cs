@@ -26,7 +26,7 @@ namespace Pellarex.EstroAF
             };
             timer.Start();
 
-            timer.Tick += (sender1, args) =>
+            timer.Tick += (sender, args) =>
             {
                 timer.Stop();
                 this.Visibility = Visibility.Visible;

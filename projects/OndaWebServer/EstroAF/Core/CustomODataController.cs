@@ -151,8 +151,6 @@ namespace Pellarex.EstroAF.Core
                 var authorization = request.Headers.GetValues("Authorization").FirstOrDefault();
                 if (!string.IsNullOrEmpty(authorization))
                 {
-                    var tokens = authorization.Split(' ');
-
                     //chiamare login solo se differisco user/tenant/dbsource da usercontext
                     var auth = request.Headers.Authorization;
                     var proxy = new RestServiceProxy();

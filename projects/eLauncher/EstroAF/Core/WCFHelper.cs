@@ -79,8 +79,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				var s = new DataContractSerializer(typeof(T));
                 var reader = XmlReader.Create(new StringReader(buffer));
-				var result = (T)s.ReadObject(reader);
-                return result;
+				return (T)s.ReadObject(reader);
 			}
 			return default;
 		}

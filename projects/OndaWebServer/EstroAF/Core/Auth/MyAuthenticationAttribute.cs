@@ -57,12 +57,11 @@ namespace Pellarex.EstroAF.Core.Auth
 
         private HttpResponseMessage Execute()
         {
-            HttpResponseMessage response = new HttpResponseMessage(HttpStatusCode.Unauthorized)
+            return new HttpResponseMessage(HttpStatusCode.Unauthorized)
             {
                 RequestMessage = Request,
                 ReasonPhrase = ReasonPhrase
             };
-            return response;
         }
     }
 
