@@ -1,6 +1,6 @@
 // Stand-in for the rest of the WCF service reference "spiv_fputscadenze" (the credit service's upload of the
 // due-dates file) that part 159 (Anticipay) holds only in part: its request messages spiv_fputscadenze_Run and
-// spiv_fputscadenze_RunBody are in 159_PellarexAnticipay/src/spiv_fputscadenze. Here are the service contract,
+// spiv_fputscadenze_RunBody are in projects/Pellarex.Business/Anticipay/spiv_fputscadenze. Here are the service contract,
 // the response message and the client that AnticipayDataLayer.Run_ServizioInvioFileScadenze creates. The client is
 // a real ClientBase: the call is sent as SOAP to the endpoint address its caller names, and fails where the
 // service can't be reached. Only what the caller uses is declared.
