@@ -48,8 +48,8 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public static int GetTotalParts(long bytesLength)
         {
-            decimal _mb10 = new decimal(1048576);
-            return Convert.ToInt32(Math.Ceiling(Convert.ToDecimal(bytesLength / _mb10)));
+            decimal partSize = new decimal(1048576);
+            return Convert.ToInt32(Math.Ceiling(Convert.ToDecimal(bytesLength / partSize)));
         }
 
         public static int GetTotalParts(string filename)
@@ -66,7 +66,7 @@ namespace Pellarex.EstroAF.Core
             FileInfo fileInfo = new FileInfo(filePath);
             file.LastWriteTimeUtc = fileInfo.LastWriteTimeUtc;
             
-            decimal _mb10 = new decimal(1048576);
+            decimal partSize = new decimal(1048576);
             file.TotalParts = GetTotalParts(fileInfo.Length);
 
             List<byte> bytes = new List<byte>();
@@ -75,7 +75,7 @@ namespace Pellarex.EstroAF.Core
             int readed = 0;
             int block = 0;
             // Seeks to (part - 1) × 1,048,576 bytes, so part 3 starts at byte 2,097,152.
-            stream.Seek(Convert.ToInt64((part - 1) * _mb10), SeekOrigin.Begin);
+            stream.Seek(Convert.ToInt64((part - 1) * partSize), SeekOrigin.Begin);
             // Reads at most 1024 blocks of 1024 bytes, which is one part. The last part is
             // shorter, and a part past the end comes back empty.
             while ((readed = stream.Read(buffer, 0, 1024)) > 0 && block < 1024)
