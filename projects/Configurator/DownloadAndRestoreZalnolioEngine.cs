@@ -58,6 +58,9 @@ namespace Configurator
                         }
                         File.Move(oldAppDBDemoFilePath, appDBDemoFilePath);
                     }
+                    log.Info("Ripristino del database: " + Entity.DBSource + " fallito");
+                    log.Error(ExceptionHelper.ToString(ex));
+                    LogTableWrite(table.TableName, log.GetAll(), false);
                     throw ex;
                 });
             }
@@ -96,7 +99,7 @@ namespace Configurator
                         url += "&part=" + partNumber;
 
                         HttpClient client = new HttpClient();
-                        client.Timeout = TimeSpan.FromSeconds(parameter.AutomaticUpdateTimeout);
+                        client.Timeout = TimeSpan.FromSeconds(parameter.AutomaticUpdateTimeout == 0 ? 300 : parameter.AutomaticUpdateTimeout);
                         Task<HttpResponseMessage> messageTask = client.GetAsync(url);
 
                         messageTask.ContinueWith(t =>
@@ -114,6 +117,7 @@ namespace Configurator
                                 {
                                     fileExist = true;
                                 }
+                                HttpClientHelper.ThrowRestExceptionIfAny(t.Result);
 
                                 BinaryFileEntity mFileDati = HttpClientHelper.Get<BinaryFileEntity>(t.Result);
                                 mFileDati.SaveToDisk(fileName);
@@ -158,7 +162,7 @@ namespace Configurator
             mParametri.Add("version", GetCurrentAppVersion());
             mParametri.Add("withCheck", "1");
 
-            return string.Format("http://{0}/api/AppDBDemo?{1}", parametri.AutomaticUpdatesServer, mParametri.ToString());
+            return string.Format("https://{0}/api/AppDBDemo?{1}", parametri.AutomaticUpdatesServer, mParametri.ToString());
         }
 
         private string GetCurrentAppVersion()
@@ -177,7 +181,7 @@ namespace Configurator
                 {
                     using (HttpClient client = new HttpClient())
                     {
-                        client.BaseAddress = new Uri("http://" + parametri.AutomaticUpdatesServer + "/");
+                        client.BaseAddress = new Uri("https://" + parametri.AutomaticUpdatesServer + "/");
 
                         IUserContext userContext = UserContextCore.Current;
                         string exceptionMessage = exception != null ? ExceptionHelper.ToString(exception) : string.Empty;

@@ -163,7 +163,7 @@ namespace Configurator
             return check.Rows.Count > 0 && check.Rows[0][0] != DBNull.Value;
         }
 
-        private void LogTableWrite(string tableName, string log, bool success)
+        protected void LogTableWrite(string tableName, string log, bool success)
         {
             DataParameters sqlParams = new DataParameters();
             sqlParams.Add(new DataParameter("Log", DataType.String, log));

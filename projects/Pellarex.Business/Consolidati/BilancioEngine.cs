@@ -132,10 +132,7 @@ namespace Pellarex.Consolidati
                 {
                     NomeTabella = tempTable.TableName,
                     File = new BinaryResultEntity(reportFileInfo),
-                    NomeDataBase = UserContext.Current.DatabaseInfo.DatabaseName,
-                    NomeServer = UserContext.Current.DatabaseInfo.Server,
-                    Utente = UserContext.Current.DatabaseInfo.User,
-                    Password = Base64Helper.Decrypt(UserContext.Current.DatabaseInfo.Password)
+                    NomeDataBase = UserContext.Current.DatabaseInfo.DatabaseName
                 };
             }
             else

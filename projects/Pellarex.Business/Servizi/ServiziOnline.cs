@@ -20,6 +20,24 @@ namespace Pellarex.Servizi
     public partial class ServiziOnline : Pellarex.EstroAF.Engines.CommonBusinessBase, Pellarex.EstroAF.IWSCustomEngine
     {
         /// <summary>
+        /// The statements that set the online services password of an agent and of a B2B contact.
+        /// GenerateNewPassword runs one and returns its text as SqlUpdate; SetUserPassword runs the
+        /// one whose table the SqlUpdate it receives names.
+        /// </summary>
+        private const string SqlUpdatePasswordAgente = @"
+                        UPDATE ag
+                        SET ag.[PasswordSOL] = @Pwd 
+                        FROM [STDAnagraficaAgenti] ag 
+                            INNER JOIN [STDAnagrafiche] an ON ag.[IdAnagrafica] = an.[IdAnagrafica]
+                        WHERE ag.[EnabledSOL] = 1 AND an.[E_mail] = @User";
+
+        private const string SqlUpdatePasswordB2B = @"
+                        UPDATE ar
+                        SET ar.[PasswordSOL] = @Pwd 
+                        FROM [STDAnagRiferimenti] ar 
+                        WHERE ar.[EnabledSOL] = 1 AND ar.[Mail] = @User";
+
+        /// <summary>
         /// Inizializza una nuova istanza della classe <see cref="ServiziOnline" />.
         /// </summary>
         protected ServiziOnline()
@@ -278,7 +296,21 @@ namespace Pellarex.Servizi
             parSql.Add(new DataParameter("Pwd", DataType.String, (string)parameters.FindByName("Pwd").Value));
             parSql.Add(new DataParameter("User", DataType.String, (string)parameters.FindByName("User").Value));
 
-            db.ExecuteCommand((string)parameters.FindByName("SqlUpdate").Value, parSql);
+            // SqlUpdate is the statement GenerateNewPassword returned: the table it names picks the
+            // statement that runs, and its own text is not run.
+            string sqlUpdate = (string)parameters.FindByName("SqlUpdate").Value;
+            if (sqlUpdate.IndexOf("STDAnagraficaAgenti", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                db.ExecuteCommand(SqlUpdatePasswordAgente, parSql);
+            }
+            else if (sqlUpdate.IndexOf("STDAnagRiferimenti", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                db.ExecuteCommand(SqlUpdatePasswordB2B, parSql);
+            }
+            else
+            {
+                res.MessageList.Add(new MessageItem("Utente dei Servizi Online non riconosciuto: password non aggiornata.", -1));
+            }
 
             return new WSResult(JsonHelper.Serialize(res));
         }
@@ -332,12 +364,7 @@ namespace Pellarex.Servizi
                 case "AGENTE":
                     parSql.Add(new DataParameter("Pwd", DataType.String, newPassword));
                     parSql.Add(new DataParameter("User", DataType.String, user));
-                    updateSql = @"
-                        UPDATE ag
-                        SET ag.[PasswordSOL] = @Pwd 
-                        FROM [STDAnagraficaAgenti] ag 
-                            INNER JOIN [STDAnagrafiche] an ON ag.[IdAnagrafica] = an.[IdAnagrafica]
-                        WHERE ag.[EnabledSOL] = 1 AND an.[E_mail] = @User";
+                    updateSql = SqlUpdatePasswordAgente;
                     db.ExecuteCommand(updateSql, parSql);
 
                     break;
@@ -345,11 +372,7 @@ namespace Pellarex.Servizi
                 case "B2B":
                     parSql.Add(new DataParameter("Pwd", DataType.String, newPassword));
                     parSql.Add(new DataParameter("User", DataType.String, user));
-                    updateSql = @"
-                        UPDATE ar
-                        SET ar.[PasswordSOL] = @Pwd 
-                        FROM [STDAnagRiferimenti] ar 
-                        WHERE ar.[EnabledSOL] = 1 AND ar.[Mail] = @User";
+                    updateSql = SqlUpdatePasswordB2B;
                     db.ExecuteCommand(updateSql, parSql);
 
                     break;

@@ -174,9 +174,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
             dp.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             dp.Add(new DataParameter("UserName", DataType.String, user));
             dp.Add(new DataParameter("MachineName", DataType.String, clientName));
-            // 60 * 60 * 8 = 28800, compared against DATEDIFF in minutes. A machine therefore stays
-            // trusted for 28800 minutes (20 days) after its last ValidationDate.
-            dp.Add(new DataParameter("TimeDiff", DataType.Int, 60 * 60 * 8));
+            // 60 * 8 = 480, compared against DATEDIFF in minutes. A machine therefore stays
+            // trusted for eight hours after its last ValidationDate.
+            dp.Add(new DataParameter("TimeDiff", DataType.Int, 60 * 8));
 
             // The left join gives a null MachineName when this machine was never validated, which
             // forces TFA for a user with TFAEnabled = 1. An unknown user yields no row at all.

@@ -1,12 +1,15 @@
 using System.Reflection;
 using Newtonsoft.Json.Linq;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
+using Pellarex.Servizi;
+using Pellarex.Tests.Core;
 using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>The service engines (202) as the application server's WSEngine creates them from their type name: the company start-up import and the electronic-invoice receipts.</summary>
+    /// <summary>The service engines (202) as the application server's WSEngine creates them from their type name: the company start-up import, the electronic-invoice receipts and the online services' password update.</summary>
     public class ServiziTests
     {
         /// <summary>A private step of an engine, called as the engine itself calls it.</summary>
@@ -41,6 +44,26 @@ namespace Pellarex.Tests.Business
 
             Assert.Equal((int)StatoDocumentoPA.Inviato, (int)Call(engine, "GetStatoDocumento", "RC", "", 2));
             Assert.Equal((int)StatoDocumentoPA.Rifiutato, (int)Call(engine, "GetStatoDocumento", "RC", "EC02", 2));
+        }
+
+        // The online services send back the statement GenerateNewPassword gave them; one on another table is not run.
+        [Fact]
+        public void A_password_update_for_a_table_other_than_the_agents_or_contacts_is_answered_with_a_message()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var engine = (IWSCustomEngine)TypeHelper.CreateNonPublic("Pellarex.Servizi.ServiziOnline, Pellarex.Business", null);
+                var parameters = new DataParameters();
+                parameters.Add("Action", DataType.Int, (int)RDPAction.SetUserPassword);
+                parameters.Add("Pwd", DataType.String, "c2VjcmV0");
+                parameters.Add("User", DataType.String, "mario@example.it");
+                parameters.Add("SqlUpdate", DataType.String, "SELECT 1");
+
+                WSResult result = engine.ExecuteAction(parameters);
+
+                Assert.True(result.Success);
+                Assert.Contains("password non aggiornata", result.JSonObject);
+            }
         }
     }
 }
