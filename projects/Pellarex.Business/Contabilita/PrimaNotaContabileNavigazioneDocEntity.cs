@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipologiaDocumento.PrimaNotaDocumentale;
+                return TipologiaDocumento.PrimaNotaProvvisoria;
             }
         }
     }

@@ -76,15 +76,15 @@ namespace Pellarex.Contabilita
             CalcolaTotali();
             GestisciRigaCliFor();
 
-            // This applies with a counterpart row and a payment condition, or with manual due
-            // dates. The counterpart row gets IdScadenza 0 if any row has zero debit and zero
-            // credit, otherwise -1.
-            if ((RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault() != null && !string.IsNullOrWhiteSpace(CondizionePagamento)) || ScadenzeManuali)
+            // This applies with a supplier row and a payment condition, or with manual due
+            // dates. The supplier row, which GestisciRigaCliFor has just ensured, gets IdScadenza
+            // 0 if any row has zero debit and zero credit, otherwise -1.
+            if ((RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault() != null && !string.IsNullOrWhiteSpace(CondizionePagamento)) || ScadenzeManuali)
             {
                 if (RigheContabili.Where(r => r.ImportoDare == 0 && r.ImportoAvere == 0).FirstOrDefault() != null)
-                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().IdScadenza = 0;
+                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault().IdScadenza = 0;
                 else
-                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().IdScadenza = -1;
+                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault().IdScadenza = -1;
             }
             if (RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault() != null)
                 RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().SetRigaContabileResult(edi.RigaFornitoreResult);

@@ -1101,7 +1101,7 @@ namespace Pellarex.Contabilita
 		{
 			if (cespite.IsValid)
 			{
-				DatiCespiti.AbilitaAmmCivilistico = cespite.ManutenzioneOrdinaria;
+				DatiCespiti.AbilitaAmmCivilistico = cespite.AbilitaAmmortamentoCivilistico;
 				DatiCespiti.AnagraficaCespite = cespite.CodiceAnagrafica;
 				DatiCespiti.Categoria = cespite.Categoria;
 				DatiCespiti.Classe = cespite.Classe;

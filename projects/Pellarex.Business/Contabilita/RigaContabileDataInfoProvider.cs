@@ -69,6 +69,16 @@ namespace Pellarex.Contabilita
                 //Fill file
                 if (schemFile.TipoFile == TipoEstensioneFileImportazione.Xls)
                     fileImportato = importaFileDA.FillFileXLS<RigaPrimaNotaImportata>(TipologiaDocumento.Nessuno);
+                else
+                {
+                    // Journal lines are read only through a spreadsheet schema. A schema of any
+                    // other type, or one that is not found, gives a single invalid result saying so.
+                    result = new RigaContabileResult();
+                    result.IsValid = false;
+                    result.MessaggiErroreImportazione.Add(new MessageItem("Lo schema di importazione {0} non esiste o non è di tipo Excel.", -1, MessageType.Error, this.mRigaContabileParamEntity.SchemaImportazione));
+                    items.Add(result);
+                    return items.ToArray();
+                }
 
                 //Creo info righe lette
                 foreach (RigaPrimaNotaImportata rigaLetta in fileImportato.RigheImportate)

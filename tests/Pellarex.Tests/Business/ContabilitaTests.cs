@@ -10,7 +10,7 @@ using Xunit;
 namespace Pellarex.Tests.Business
 {
     /// <summary>The periodic VAT settlement's check before it is saved (005), as its card engine's ExecuteCheckEntity runs it, the annual
-    /// settlement's amounts and the split-payment netting of an entry.</summary>
+    /// settlement's amounts, the split-payment netting of an entry and the document type an entry's navigation gives its closing entries.</summary>
     public class ContabilitaTests
     {
         public ContabilitaTests() => BusinessEngines.TakeUIContext();
@@ -96,6 +96,14 @@ namespace Pellarex.Tests.Business
             Assert.Equal(-700m, liquidazione.Liquidazione);
             Assert.Equal(-700m, liquidazione.ImportoTributo);
             Assert.Equal(-700m, liquidazione.Totale);
+        }
+
+        // LeggiPNChiusura gives the closing entries the navigated entry's type as their parent; headers store 21 or 22 for it.
+        [Fact]
+        public void A_document_entry_navigates_as_the_type_stored_on_its_header()
+        {
+            Assert.Equal(TipologiaDocumento.PrimaNotaProvvisoria, new PrimaNotaDocumentoProvvNavigazioneDocEntity().TipoDocumento);
+            Assert.Equal(TipologiaDocumento.PrimaNotaDefinitiva, new PrimaNotaDocumentoDefNavigazioneDocEntity().TipoDocumento);
         }
     }
 }
