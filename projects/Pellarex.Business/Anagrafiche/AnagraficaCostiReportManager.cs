@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
     /// </summary>
     public class AnagraficaCostiReportManager : UIManagerBase
     {
-        protected CardCommand mServerCommand;
+        protected ReportCommand mServerCommand;
         public AnagraficaCostiReportManager()
         {
         }
@@ -22,7 +22,7 @@ namespace Pellarex.Anagrafiche
 
         public override void OnInit()
         {
-            mServerCommand = CreateCommand<CardCommand>();
+            mServerCommand = CreateCommand<ReportCommand>();
         }
 
 

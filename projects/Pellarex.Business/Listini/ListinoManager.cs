@@ -183,11 +183,11 @@ namespace Pellarex.Listini {
 
 				case "TipoListino":
 
-				if (this.Entity.TipoListino == TipoListino.AnagraficoFornitore || this.Entity.TipoListino == TipoListino.AnagraficoCliente) {
+				if (this.Entity.TipoListino == TipoListino.AnagraficoFornitore || this.Entity.TipoListino == TipoListino.AziendaleFornitore) {
 					this.Ricarico.IsReadOnly = true;
 				}
 				else {
-					this.Ricarico.IsReadOnly = false;
+					this.Ricarico.IsReadOnly = this.Entity.TipologiaPrezzo == TipoPrezzoListino.PrezzoDefinito ? true : false;
 				}
 
 				break;

@@ -8,9 +8,9 @@ namespace Pellarex.Tabelle
     public class RuoliPersonaleReportManager : UIManagerBase
     {
         /// <summary>
-        /// This holds a CardCommand rather than a ReportCommand, and it is assigned only in OnInit.
+        /// Assigned only in OnInit.
         /// </summary>
-        protected CardCommand mServerCommand;
+        protected ReportCommand mServerCommand;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="RuoliPersonaleReportManager" /> class.
@@ -29,8 +29,8 @@ namespace Pellarex.Tabelle
 
         public override void OnInit()
         {
-            // Initialisation only creates the card command.
-            this.mServerCommand = this.CreateCommand<CardCommand>();
+            // Initialisation only creates the report command.
+            this.mServerCommand = this.CreateCommand<ReportCommand>();
         }
     }
 }

@@ -352,7 +352,7 @@ namespace Pellarex.Widgets
 
             DettagliEvasioneModalEngine engine = EngineFactory.CreateEngine<DettagliEvasioneModalEngine>("DettagliEvasioneModal", null);
             var entity = new GenericParamEntity();
-            entity.Parameters.Add(new DataParameter("Articolo", DataType.Int, Entity.Articolo));
+            entity.Parameters.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo));
             var detailEntity = engine.ExecuteRead<DettagliEvasioneModalEntity>(entity);
 
             detailEntity.RigheDettaglioEvasione = Entity.RigheDettaglioEvasione;

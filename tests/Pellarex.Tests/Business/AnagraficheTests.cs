@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Pellarex.Anagrafiche;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
@@ -109,6 +110,23 @@ namespace Pellarex.Tests.Business
                 dichiarazione.DataFineValidita = new DateTime(2024, 1, 31);
                 dichiarazione.TipoDichiarazione = TipoDichiarazioneIntento.Periodica;
                 Assert.Equal("Non si possono inserire dichiarazioni di tipo Periodica", engine.ExecuteCheckEntity().Single().Text);
+            }
+        }
+
+        [Fact]
+        public void The_default_scorporo_rate_lookup_offers_the_rates_still_valid_on_the_application_date()
+        {
+            using (var utente = new ServerUserContext("mario"))
+            using (var manager = new AliquoteIvaManager())
+            {
+                utente.Context.SetData("DataApp", new DateTime(2026, 3, 2));
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new AliquoteIvaEntity { AbilitaGestioneDateValidita = true });
+                var arg = new BrowserFilterArg("AliquotaScorporoBeniUsati", 0) { Filters = new DataParameters() };
+                typeof(AliquoteIvaManager).GetMethod("AliquotaScorporoDefault_BrowserFilter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { arg });
+
+                DataParameter fineValidita = arg.Filters["DataFineValidita"];
+                Assert.Equal(Operator.GreatEqual, fineValidita.Operator);
+                Assert.Equal(new DateTime(2026, 3, 2), fineValidita.Value);
             }
         }
     }

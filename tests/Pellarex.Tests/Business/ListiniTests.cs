@@ -1,11 +1,15 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Pellarex.Listini;
+using Pellarex.Tests.Core;
 using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>The validity dates a price list's copy (068) needs before it is duplicated.</summary>
+    /// <summary>The validity dates a price list's copy (068) needs before it is duplicated, and the markup its card leaves editable.</summary>
     public class ListiniTests
     {
         [Fact]
@@ -16,6 +20,25 @@ namespace Pellarex.Tests.Business
 
             Assert.Equal(new[] { "Inserire data fine validità", "Inserire data inizio validità" },
                 BusinessEngines.Check(new DuplicaValiditaListinoEntity()).Select(m => m.Text).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void Changing_the_list_type_locks_the_markup_of_supplier_lists_as_loading_does_and_unlocks_it_for_client_lists()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new ListinoManager())
+            {
+                var listino = new ListinoEntity { TipoListino = TipoListino.AziendaleFornitore };
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, listino);
+                MethodInfo onDataChanged = typeof(ListinoManager).GetMethod("OnDataChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                onDataChanged.Invoke(manager, new object[] { new DataChangedEventArgs { Property = "TipoListino" } });
+                Assert.True(manager.Ricarico.IsReadOnly);
+
+                listino.TipoListino = TipoListino.AnagraficoCliente;
+                onDataChanged.Invoke(manager, new object[] { new DataChangedEventArgs { Property = "TipoListino" } });
+                Assert.False(manager.Ricarico.IsReadOnly);
+            }
         }
     }
 }
