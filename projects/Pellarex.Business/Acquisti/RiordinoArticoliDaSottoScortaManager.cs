@@ -421,7 +421,7 @@ namespace Pellarex.Acquisti
 				case "Selezione":
 					// The stock monitor opens for the article and warehouse of the current row,
 					// calculated at the registration date.
-					if(action == "CMCruscottoArticoli")
+					if(action == "CMCruscottoArticoli" && RigheSelezione.CurrentItem != null)
 					{
 						var riga = RigheSelezione.CurrentItem as RigaArticoliSottoScorta;
 						
@@ -436,7 +436,7 @@ namespace Pellarex.Acquisti
 					break;
 					
 				case "Simulazione":
-					if(action == "CMCruscottoArticoli")
+					if(action == "CMCruscottoArticoli" && RigheSimulazione.CurrentItem != null)
 					{
 						var riga = RigheSimulazione.CurrentItem as RigaSimulazioneDocumentoRiordino;
 						

@@ -132,13 +132,16 @@ namespace Pellarex.Terzisti
             switch (action)
             {
                 case "CMCruscottoArticoli":
-                    var param = new CruscottoArticoliParamEntity();
-                    param.Articolo = riga.Articolo;
-                    param.Deposito = riga.Deposito;
-                    param.DataCalcolo = Entity.DataRegistrazione;
+                    if (riga != null)
+                    {
+                        var param = new CruscottoArticoliParamEntity();
+                        param.Articolo = riga.Articolo;
+                        param.Deposito = riga.Deposito;
+                        param.DataCalcolo = Entity.DataRegistrazione;
 
-                    var entity = mServerCommand.GetEntity<CruscottoArticoliEntity>("MonitorArticoli", param);
-                    ClientCommand.ShowDataView("MonitorArticoli", entity, null, null);
+                        var entity = mServerCommand.GetEntity<CruscottoArticoliEntity>("MonitorArticoli", param);
+                        ClientCommand.ShowDataView("MonitorArticoli", entity, null, null);
+                    }
                     break;
                 case "CMVisualizzaTesteDocumentoOrdine":
                     if (riga != null)

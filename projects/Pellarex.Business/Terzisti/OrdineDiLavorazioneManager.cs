@@ -806,9 +806,9 @@ namespace Pellarex.Terzisti
         {
             // Cleared first so options hidden for a previous row do not carry over. Only material
             // rows with a PF_Standard production type lose the weighted, progressive and
-            // allocation valuations.
+            // allocation valuations; with no current row nothing is hidden.
             RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Clear();
-            if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima && riga.TipoArticoloProduzione == TipoArticoloProduzione.PF_Standard)
+            if (riga != null && riga.TipoRiga == TipoRigaDocumento.MateriaPrima && riga.TipoArticoloProduzione == TipoArticoloProduzione.PF_Standard)
             {
                 RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoLottiAttuale);
                 RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.ValoreDistintaBaseProgressivo);

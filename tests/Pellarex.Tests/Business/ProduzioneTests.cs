@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Pellarex.DistintaBase;
 using Pellarex.Distinte;
 using Pellarex.Enum;
@@ -239,6 +240,32 @@ namespace Pellarex.Tests.Business
 
                 Assert.Equal(new[] { "Impostare il tipo di presentazione", "Impostare la banca" }, engine.ExecuteCheckEntity().Select(m => m.Text));
                 Assert.False(distinta.IsValidated);
+            }
+        }
+
+        [Fact]
+        public void The_article_dashboard_of_the_supplier_delivery_from_packing_list_wizard_opens_nothing_without_a_current_row()
+        {
+            using (var manager = new GenerazioneDdtEmessiAFornitoreDaPackingListManager())
+            {
+                Assert.Null(manager.RigheSelezione.CurrentItem);
+                typeof(GenerazioneDdtEmessiAFornitoreDaPackingListManager).GetMethod("OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { "CMCruscottoArticoli" });
+            }
+        }
+
+        [Fact]
+        public void A_work_order_grid_left_without_a_current_row_shows_every_valuation_type_again()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new OrdineDiLavorazioneManager())
+            {
+                MethodInfo posizione = typeof(OrdineDiLavorazioneManager).GetMethod("RigheDocumento_CurrentPositionChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+                var materiale = new RigaDocumentoOrdineDiLavorazione { TipoRiga = TipoRigaDocumento.MateriaPrima, TipoArticoloProduzione = TipoArticoloProduzione.PF_Standard };
+                posizione.Invoke(manager, new object[] { new CurrentPositionArg { DataSlave = "RigheDocumento", CurrentItem = materiale } });
+                Assert.NotEmpty(manager.RigheDocumento_TipoValorizzazioneCosto.HiddenValues);
+
+                posizione.Invoke(manager, new object[] { new CurrentPositionArg { DataSlave = "RigheDocumento" } });
+                Assert.Empty(manager.RigheDocumento_TipoValorizzazioneCosto.HiddenValues);
             }
         }
     }
