@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF
         {
             try
             {
-                string xUrl = string.Format("http://{0}/api/UpdateManager?year={1}&month={2}&day={3}",
+                string xUrl = string.Format("https://{0}/api/UpdateManager?year={1}&month={2}&day={3}",
                 parametri.AutomaticUpdatesServer,
                 exeDate.Year,
                 exeDate.Month,
