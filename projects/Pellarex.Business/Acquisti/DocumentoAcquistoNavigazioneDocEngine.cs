@@ -122,7 +122,7 @@ namespace Pellarex.Acquisti
 
 		/// <summary>
 		/// Stages the accounting documents (Fattura, PrecFattura, NotaAccredito, PrecNotaAccredito)
-		/// in ##DocumentiContabili, keyed by their link id, type and level. LeggiTestePrimeNote
+		/// in #DocumentiContabili, keyed by their link id, type and level. LeggiTestePrimeNote
 		/// then reads that table through the same connection.
 		/// </summary>
 		protected override List<RecordNavigazioneDocumenti>  LeggiPrimeNote(List<RecordNavigazioneDocumenti> documenti)
@@ -130,7 +130,7 @@ namespace Pellarex.Acquisti
 			var strSql = string.Empty;
 			DataDB db = Pellarex.EstroAF.DataDBFactory.DBCreate();
 			db.Open();
-			strSql = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+			strSql = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 			db.ExecuteCommand(strSql);		
 			
 			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito).ToList())
@@ -139,22 +139,22 @@ namespace Pellarex.Acquisti
 				Parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
 				Parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
 				Parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
-				strSql = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+				strSql = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
 				db.ExecuteCommand(strSql, Parameters);
 			}
 			
-			// The db passed here must be the one that created ##DocumentiContabili, or the table
+			// The db passed here must be the one that created #DocumentiContabili, or the table
 			// does not exist for it.
 			var primeNote = LeggiTestePrimeNote(db);
 			
-			db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+			db.ExecuteCommand("DROP TABLE #DocumentiContabili");
 			db.Close();
 			
 			return primeNote;
 		}
 
 		/// <summary>
-		/// Same staging as LeggiPrimeNote but in a separate table, ##DocumentiContabiliScadenze.
+		/// Same staging as LeggiPrimeNote but in a separate table, #DocumentiContabiliScadenze.
 		/// The type list also includes RicevutaFiscale and NotaCredito.
 		/// </summary>
 		protected override List<RecordNavigazioneDocumenti>  LeggiScadenze(List<RecordNavigazioneDocumenti> documenti)
@@ -162,7 +162,7 @@ namespace Pellarex.Acquisti
 			var strSql = string.Empty;
 			DataDB db = Pellarex.EstroAF.DataDBFactory.DBCreate();
 			db.Open();
-			strSql = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+			strSql = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 			db.ExecuteCommand(strSql);		
 			
 			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta).ToList())
@@ -171,14 +171,14 @@ namespace Pellarex.Acquisti
 				Parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
 				Parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
 				Parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
-				strSql = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+				strSql = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
 				db.ExecuteCommand(strSql, Parameters);
 			}
 			
 			// LeggiDatiScadenze must run before Close, while the staging table still exists.
 			var primeNote = LeggiDatiScadenze(db);
 			
-			db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+			db.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
 			db.Close();
 			
 			return primeNote;

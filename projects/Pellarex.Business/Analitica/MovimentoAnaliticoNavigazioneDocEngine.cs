@@ -105,7 +105,7 @@ namespace Pellarex.Analitica
             db.Open();
 
             // Tabella documenti contenenti il loro livello di navigazione
-            t = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            t = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(t);
             // Only invoices, credit notes and fiscal receipts, issued or received and in final or
             // provisional form, can carry a journal entry. The codes match the ItemName CASE in
@@ -117,15 +117,14 @@ namespace Pellarex.Analitica
                 p.Add(new DataParameter("@IdDoc", DataType.Int, d.IdDocLink));
                 p.Add(new DataParameter("@TipoDocumento", DataType.Int, d.TipoDocumentoLink));
                 p.Add(new DataParameter("@Livello", DataType.Int, d.LivelloLink));
-                t = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                t = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(t, p);
             }
 
-            // The same connection is passed on so that the reader sees the rows inserted above. In
-            // SQL Server a global temporary table is dropped once the session that created it ends
-            // and no other session is using it.
+            // The same connection is passed on so that the reader sees the rows inserted above: the
+            // temporary table belongs to this session alone.
             var prenote = this.LeggiTestePrimeNote(db);
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabili");
             db.Close();
             return prenote;
         }
@@ -138,7 +137,7 @@ namespace Pellarex.Analitica
             db.Open();
 
             // Tabella documenti contenenti il loro livello di navigazione
-            t = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            t = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(t);
             // This is the same document set as for journal entries, plus codes 21 and 22, so due
             // dates of journal entries are found too.
@@ -148,12 +147,12 @@ namespace Pellarex.Analitica
                 p.Add(new DataParameter("@IdDoc", DataType.Int, d.IdDocLink));
                 p.Add(new DataParameter("@TipoDocumento", DataType.Int, d.TipoDocumentoLink));
                 p.Add(new DataParameter("@Livello", DataType.Int, d.LivelloLink));
-                t = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                t = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(t, p);
             }
 
             var scadenze = this.LeggiDatiScadenze(db);
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             db.Close();
             return scadenze;
         }

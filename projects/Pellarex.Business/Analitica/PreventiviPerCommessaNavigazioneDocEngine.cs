@@ -99,7 +99,7 @@ namespace Pellarex.Analitica
             string sql = string.Empty;
 
             //Creo una tabella temporanea e ci inserisco i documenti                        
-            sql = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sql = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dt.ExecuteCommand(sql);
 
             //Inserisco le Fatture e le NC nella tabella temporanea
@@ -116,7 +116,7 @@ namespace Pellarex.Analitica
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
 
-                sql = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sql = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dt.ExecuteCommand(sql, par);
             }
 
@@ -124,7 +124,7 @@ namespace Pellarex.Analitica
             // receive this same dt and run before Close.
             List<RecordNavigazioneDocumenti> primenote = LeggiTestePrimeNote(dt);
 
-            dt.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            dt.ExecuteCommand("DROP TABLE #DocumentiContabili");
             dt.Close();
 
             return primenote;
@@ -138,7 +138,7 @@ namespace Pellarex.Analitica
             string sql = string.Empty;
 
             //Creo una tabella temporanea e ci inserisco i documenti                        
-            sql = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sql = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dt.ExecuteCommand(sql);
 
             //Inserisco le Fatture e le NC nella tabella temporanea
@@ -161,13 +161,13 @@ namespace Pellarex.Analitica
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
 
-                sql = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sql = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dt.ExecuteCommand(sql, par);
             }
 
             List<RecordNavigazioneDocumenti> scadenze = LeggiDatiScadenze(dt);
 
-            dt.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            dt.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             dt.Close();
 
             return scadenze;
@@ -181,7 +181,7 @@ namespace Pellarex.Analitica
             string sql = string.Empty;
 
             //Creo una tabella temporanea e ci inserisco i documenti                        
-            sql = "CREATE TABLE ##MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sql = "CREATE TABLE #MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dt.ExecuteCommand(sql);
 
             //Inserisco i documenti del modulo estrazioni
@@ -193,7 +193,7 @@ namespace Pellarex.Analitica
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
 
-                sql = "INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sql = "INSERT INTO #MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dt.ExecuteCommand(sql, par);
             }
 
@@ -212,7 +212,7 @@ namespace Pellarex.Analitica
             string sql = string.Empty;
             
             //Creo una tabella temporanea e ci inserisco i documenti                        
-            sql = "CREATE TABLE ##MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sql = "CREATE TABLE #MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dt.ExecuteCommand(sql);
             
             //Inserisco tutti i documenti che potrebbero aver generato movimenti analitici
@@ -224,7 +224,7 @@ namespace Pellarex.Analitica
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
 
-                sql = "INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sql = "INSERT INTO #MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dt.ExecuteCommand(sql, par);
             }
 

@@ -219,7 +219,7 @@ namespace Pellarex.CRM
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             //filtro i documenti contabili
@@ -239,13 +239,13 @@ namespace Pellarex.CRM
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parameters);
             }
 
-            // Reads through the same open connection that owns ##DocumentiContabiliScadenze.
+            // Reads through the same open connection that owns #DocumentiContabiliScadenze.
             var result = LeggiDatiScadenze(db);
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             db.Close();
             return result;
         }
@@ -261,7 +261,7 @@ namespace Pellarex.CRM
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            query = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             //filtro i documenti contabili
@@ -279,12 +279,12 @@ namespace Pellarex.CRM
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parameters);
             }
 
             var result = LeggiTestePrimeNote(db);
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabili");
             db.Close();
             return result;
         }

@@ -143,7 +143,7 @@ namespace Pellarex.CRM
             string sqlString = string.Empty;
             DataDB cdb = DataDBFactory.DBCreate();
             cdb.Open();
-            sqlString = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlString = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             cdb.ExecuteCommand(sqlString);
 
             // Unlike accounting entries, due dates also come from Flusso and RienteContabile
@@ -157,12 +157,12 @@ namespace Pellarex.CRM
                 dps.Add(new DataParameter("@IdDoc", DataType.Int, r.IdDocLink));
                 dps.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 dps.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
-                sqlString = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sqlString = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 cdb.ExecuteCommand(sqlString, dps);
             }
 
             List<RecordNavigazioneDocumenti> record = LeggiDatiScadenze(cdb);
-            cdb.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            cdb.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             cdb.Close();
             return record;
         }
@@ -172,7 +172,7 @@ namespace Pellarex.CRM
             string sqlString = string.Empty;
             DataDB cdb = DataDBFactory.DBCreate();
             cdb.Open();
-            sqlString = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlString = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             cdb.ExecuteCommand(sqlString);
 
             // Provisional invoices, credit notes and receipts are included here, but stock
@@ -185,12 +185,12 @@ namespace Pellarex.CRM
                 dps.Add(new DataParameter("@IdDoc", DataType.Int, r.IdDocLink));
                 dps.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 dps.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
-                sqlString = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sqlString = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 cdb.ExecuteCommand(sqlString, dps);
             }
 
             List<RecordNavigazioneDocumenti> record = LeggiTestePrimeNote(cdb);
-            cdb.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            cdb.ExecuteCommand("DROP TABLE #DocumentiContabili");
             cdb.Close();
             return record;
         }

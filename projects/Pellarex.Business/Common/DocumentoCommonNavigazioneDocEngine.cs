@@ -698,7 +698,7 @@ namespace Pellarex.Common
             // One row per document in the temp table. LeggiTesteMovimentiAnaliticiCdC joins
             // against it, so it must be read on this same db before Close. A document that appears
             // twice in documenti is inserted twice, and its movements then come back twice.
-            cmd = @"CREATE TABLE ##MovimentiAnaliticiCdC (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #MovimentiAnaliticiCdC (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             // Types 1 and 16 ('OfferteVendita' and 'RichiesteAcquisto' in the ItemName maps) and
@@ -708,7 +708,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
-                cmd = @"INSERT INTO ##MovimentiAnaliticiCdC(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                cmd = @"INSERT INTO #MovimentiAnaliticiCdC(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
 
@@ -731,7 +731,7 @@ namespace Pellarex.Common
             // One row per document in the temp table. LeggiTesteMovimentiAnaliticiCommessa joins
             // against it on this same db before Close. Duplicate documents in documenti produce
             // duplicate movement rows.
-            cmd = @"CREATE TABLE ##MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             // The same exclusions as for cost-centre movements: types 1 and 16 and supplier RFQs.
@@ -740,7 +740,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
-                cmd = @"INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                cmd = @"INSERT INTO #MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
 
@@ -1526,7 +1526,7 @@ namespace Pellarex.Common
         }
 
         /// <summary>
-        /// Reads the prime note linked to the documents in ##DocumentiContabili, one level after
+        /// Reads the prime note linked to the documents in #DocumentiContabili, one level after
         /// each. That table is not created here: the caller must create and fill it on the same db
         /// first. ItemName depends on the document type (21, 22, 26) and on whether TipoRegIva is
         /// 0.
@@ -1546,7 +1546,7 @@ namespace Pellarex.Common
                                             END
                                FROM COGPrimeNoteTeste t
                                INNER JOIN STDTipologieDocumento td on t.TipoDocumentoPrimaNota = td.TipoDocumento
-                               INNER JOIN ##DocumentiContabili d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
+                               INNER JOIN #DocumentiContabili d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
 
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
         }
@@ -1582,7 +1582,7 @@ namespace Pellarex.Common
                                         END
                             FROM ANAMovCommessaTeste t
                             INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 42
-                            INNER JOIN ##MovimentiAnaliticiCommessa d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento
+                            INNER JOIN #MovimentiAnaliticiCommessa d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento
 
                             UNION 
 
@@ -1605,7 +1605,7 @@ namespace Pellarex.Common
                                         END
                             FROM ANAMovCommessaTeste t
                             INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 42
-                            INNER JOIN ##MovimentiAnaliticiCommessa d ON t.IdMovimentoCostoAcquisto = d.IdDoc 
+                            INNER JOIN #MovimentiAnaliticiCommessa d ON t.IdMovimentoCostoAcquisto = d.IdDoc 
 							where t.TipoDocumento = 0";
 
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
@@ -1629,7 +1629,7 @@ namespace Pellarex.Common
                                             END
                                FROM ANAMovCDCTesta t
                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 41
-                               INNER JOIN ##MovimentiAnaliticiCdC d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
+                               INNER JOIN #MovimentiAnaliticiCdC d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
 
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
         }
@@ -1650,7 +1650,7 @@ namespace Pellarex.Common
                                 Colore = 'Silver', 'Scadenze' AS Descrizione , d.Livello + 1 As LivelloLink,
                                 ItemName = ''
                             FROM COGScadenze S
-                                INNER JOIN ##DocumentiContabiliScadenze d ON S.IdDoc = d.IdDoc AND S.TipoDocumento = d.TipoDocumento
+                                INNER JOIN #DocumentiContabiliScadenze d ON S.IdDoc = d.IdDoc AND S.TipoDocumento = d.TipoDocumento
                             WHERE S.IdDistinta = 0";
 
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);

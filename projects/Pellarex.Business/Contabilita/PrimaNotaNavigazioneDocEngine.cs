@@ -227,7 +227,7 @@ namespace Pellarex.Contabilita
         }
 
         /// <summary>
-        /// Writes the journal entries found in documenti, definitive and provisional, into a global
+        /// Writes the journal entries found in documenti, definitive and provisional, into a local
         /// temporary table for LeggiDatiScadenze to read. Other records are skipped; when there are
         /// none, the table stays empty.
         /// </summary>
@@ -237,12 +237,12 @@ namespace Pellarex.Contabilita
 
             DataDB db = DataDBFactory.DBCreate();
             // Opened explicitly so that the CREATE, the INSERTs and LeggiDatiScadenze share one
-            // session. The ## table lasts as long as that session, and because it is global its
-            // name is visible to every other connection.
+            // session. The # table lasts as long as that session and is visible to no other
+            // connection.
             db.Open();
             try
             {
-            query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaDefinitiva || a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaProvvisoria).ToList())
@@ -252,19 +252,19 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
-                query = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parameters);
             }
 
             List<RecordNavigazioneDocumenti> result = LeggiDatiScadenze(db);
 
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             return result;
             }
             finally
             {
-                // Closing ends the session; SQL Server then drops the ## table once no other session
-                // is using it.
+                // Closing ends the session, or resets it when the pooled connection is taken again;
+                // SQL Server then drops the # table.
                 db.Close();
             }
         }

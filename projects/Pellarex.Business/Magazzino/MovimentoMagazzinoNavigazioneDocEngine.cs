@@ -138,10 +138,9 @@ namespace Pellarex.Magazzino
             string xCommand = string.Empty;
             DataDB xDb = DataDBFactory.DBCreate();
             xDb.Open();
-            // Global temporary table: it is filled and then read by LeggiTestePrimeNote through
-            // the same xDb, before Close. SQL Server drops it once the creating session ends and
-            // no other session is using it.
-            xCommand = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            // Session temporary table: it is filled and then read by LeggiTestePrimeNote through
+            // the same xDb, before Close.
+            xCommand = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             xDb.ExecuteCommand(xCommand);
 
             // Only issued and received invoices, credit notes and receipts are listed, provisional
@@ -163,11 +162,11 @@ namespace Pellarex.Magazzino
                 xPar.Add(new DataParameter("@IdDoc", DataType.Int, xDoc.IdDocLink));
                 xPar.Add(new DataParameter("@TipoDocumento", DataType.Int, xDoc.TipoDocumentoLink));
                 xPar.Add(new DataParameter("@Livello", DataType.Int, xDoc.LivelloLink));
-                xCommand = string.Format("INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)");
+                xCommand = string.Format("INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)");
                 xDb.ExecuteCommand(xCommand, xPar);
             }
             var xRecords = LeggiTestePrimeNote(xDb);
-            xDb.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            xDb.ExecuteCommand("DROP TABLE #DocumentiContabili");
             xDb.Close();
             return xRecords;
         }
@@ -182,7 +181,7 @@ namespace Pellarex.Magazzino
             string xCommand = string.Empty;
             DataDB xDb = DataDBFactory.DBCreate();
             xDb.Open();
-            xCommand = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            xCommand = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             xDb.ExecuteCommand(xCommand);
 
             // Same document types as for the accounting entries, plus IncassoDiRi and IncassoDiRd.
@@ -204,11 +203,11 @@ namespace Pellarex.Magazzino
                 xPar.Add(new DataParameter("@IdDoc", DataType.Int, xDoc.IdDocLink));
                 xPar.Add(new DataParameter("@TipoDocumento", DataType.Int, xDoc.TipoDocumentoLink));
                 xPar.Add(new DataParameter("@Livello", DataType.Int, xDoc.LivelloLink));
-                xCommand = string.Format("INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)");
+                xCommand = string.Format("INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)");
                 xDb.ExecuteCommand(xCommand, xPar);
             }
             var xRecords = LeggiDatiScadenze(xDb);
-            xDb.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            xDb.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             xDb.Close();
             return xRecords;
         }

@@ -149,7 +149,7 @@ namespace Pellarex.Magazzino
 
             // The table is created on the connection opened above, and LeggiTestePrimeNote
             // receives that same connection so it can read the table; it must run before Close.
-            query = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 
             dataBase.ExecuteCommand(query);
 
@@ -163,14 +163,14 @@ namespace Pellarex.Magazzino
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
 
-                query = "INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
 
                 dataBase.ExecuteCommand(query, parameters);
             }
 
             var teste = LeggiTestePrimeNote(dataBase);
 
-            dataBase.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            dataBase.ExecuteCommand("DROP TABLE #DocumentiContabili");
 
             dataBase.Close();
 
@@ -186,7 +186,7 @@ namespace Pellarex.Magazzino
 
             // The table is created on this method's own connection, and LeggiDatiScadenze must
             // read it before Close.
-            query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 
             dataBase.ExecuteCommand(query);
 
@@ -198,14 +198,14 @@ namespace Pellarex.Magazzino
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
 
-                query = "INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
 
                 dataBase.ExecuteCommand(query, parameters);
             }
 
             var teste = LeggiDatiScadenze(dataBase);
 
-            dataBase.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            dataBase.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
 
             dataBase.Close();
 

@@ -355,7 +355,7 @@ namespace Pellarex.Vendite
 
             // Holds the accounting-relevant documents so the journal-entry read can join against
             // them on this same connection.
-            sqlQuery = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Only these six document types can have journal entries looked up.
@@ -366,15 +366,15 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sqlQuery = @"INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(sqlQuery, parameters);
             }
 
-            // Receives the open db that owns ##DocumentiContabili, which is filled before this
+            // Receives the open db that owns #DocumentiContabili, which is filled before this
             // call.
             var risultato = LeggiTestePrimeNote(db);
 
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabili");
             db.Close();
 
             return risultato;
@@ -387,9 +387,9 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            // Separate from ##DocumentiContabili so due dates and journal entries can be read with
+            // Separate from #DocumentiContabili so due dates and journal entries can be read with
             // different document sets.
-            sqlQuery = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Same types as the journal entries, plus 21 and 22.
@@ -401,15 +401,15 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sqlQuery = @"INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(sqlQuery, parameters);
             }
 
-            // Receives the open db that owns ##DocumentiContabiliScadenze, which is filled before
+            // Receives the open db that owns #DocumentiContabiliScadenze, which is filled before
             // this call.
             var risultato = LeggiDatiScadenze(db);
 
-            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            db.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             db.Close();
 
             return risultato;

@@ -77,9 +77,9 @@ namespace Pellarex.Vendite
         }
 
         /// <summary>
-        /// Puts the keys of the qualifying documents into a global temporary table, which
-        /// LeggiDatiScadenze reads through this same open connection. SQL Server drops a ## table
-        /// once the creating connection closes and no other session is using it.
+        /// Puts the keys of the qualifying documents into a local temporary table, which
+        /// LeggiDatiScadenze reads through this same open connection. SQL Server drops a # table
+        /// once the creating session ends or is reset.
         /// </summary>
         protected override List<RecordNavigazioneDocumenti> LeggiScadenze(List<RecordNavigazioneDocumenti> documenti)
         {
@@ -87,7 +87,7 @@ namespace Pellarex.Vendite
             var edp = DataDBFactory.DBCreate();
             edp.Open();
 
-            query = @"CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = @"CREATE TABLE #DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             edp.ExecuteCommand(query);
             // Unlike LeggiPrimeNote, link types 21 and 22 are also staged here. All other document
             // types are left out.
@@ -105,21 +105,21 @@ namespace Pellarex.Vendite
                 parametersDocs.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parametersDocs.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = @"INSERT INTO ##DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = @"INSERT INTO #DocumentiContabiliScadenze(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 edp.ExecuteCommand(query, parametersDocs);
             }
 
             // Must run before Close, because the temporary table lives only as long as this
             // connection.
             var dataScadenze = this.LeggiDatiScadenze(edp);
-            edp.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
+            edp.ExecuteCommand("DROP TABLE #DocumentiContabiliScadenze");
             edp.Close();
 
             return dataScadenze;
         }
 
         /// <summary>
-        /// Same staging pattern as LeggiScadenze, using ##DocumentiContabili. Only invoices, credit
+        /// Same staging pattern as LeggiScadenze, using #DocumentiContabili. Only invoices, credit
         /// notes and receipts, final or provisional, are staged.
         /// </summary>
         protected override List<RecordNavigazioneDocumenti> LeggiPrimeNote(List<RecordNavigazioneDocumenti> documenti)
@@ -129,7 +129,7 @@ namespace Pellarex.Vendite
             var edp = DataDBFactory.DBCreate();
             edp.Open();
 
-            query = @"CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = @"CREATE TABLE #DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             edp.ExecuteCommand(query);
             foreach (var doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria ||
@@ -143,13 +143,13 @@ namespace Pellarex.Vendite
                 parametersDocs.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parametersDocs.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = @"INSERT INTO ##DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = @"INSERT INTO #DocumentiContabili(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 edp.ExecuteCommand(query, parametersDocs);
             }
 
             // Reads through the same connection that created and filled the temporary table.
             var testePN = this.LeggiTestePrimeNote(edp);
-            edp.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+            edp.ExecuteCommand("DROP TABLE #DocumentiContabili");
             edp.Close();
             return testePN;
         }
