@@ -244,10 +244,10 @@ namespace Pellarex.Common
                     totaleMovimentoAffluitoSuAnalitica += importo;
                 }
             }
-            else if (TipoDocumentoCollegato != TipologiaDocumento.Nessuno && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco
+            else if (consideraSituazioneCorrente && TipoDocumentoCollegato != TipologiaDocumento.Nessuno && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco
                     && TipoDocumento == TipologiaDocumento.Intra) {
-                // An Intra document with a linked document adds no rows, so its current head total
-                // is kept as the base.
+                // An Intra document with a linked document adds no rows when the current entry is
+                // considered, so its current head total is kept as the base.
                 totaleMovimentoAffluitoSuAnalitica = movimentoAnaliticoCom.Testa.TotaleImportoVB;
             }
             else {

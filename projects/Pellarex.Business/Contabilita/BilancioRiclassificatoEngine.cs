@@ -341,24 +341,28 @@ namespace Pellarex.Contabilita
 
             DataDB db = DataDBFactory.DBCreate();
             // The header row is written first with its own parameter set. The row query is then
-            // run on the same DataDB with only @idElaborazione.
+            // run on the same DataDB with @idElaborazione and the user and item of this print.
             db.ExecuteCommand(queryTesta.ToString(), testaParams);
 
             // Dati di Riga
             queryTesta.Clear();
-            // The row copy uses the new idElaborazione as IdBilancio. The INNER JOIN keeps only
-            // report rows whose IdRiga and IdBilancio match a row in COGBilanciRighe; all other
-            // rows are dropped from the saved copy.
+            // The row copy uses the new idElaborazione as IdBilancio. Only the current user's rows
+            // for this item are copied, and the INNER JOIN keeps only report rows whose IdRiga and
+            // IdBilancio match a row in COGBilanciRighe; all other rows are dropped from the saved copy.
             queryTesta.Append("INSERT INTO COGStoricoBilRiclassRighe (IdBilancio, IdRiga, Descrizione, Saldo1, Saldo2, Sezione, Formato, CodiceTree, VisualizzaTotale, TipoOperazione, IdRigaTotale ) \r\n" +
                             "SELECT @idElaborazione AS IdBilancio, COGBilanciRighe.IdRiga, _RPTTMPBilRiclassDescr.Descrizione, _RPTTMPBilRiclassDescr.Saldo1, _RPTTMPBilRiclassDescr.Saldo2, \r\n" +
                                 "_RPTTMPBilRiclassDescr.Sezione, _RPTTMPBilRiclassDescr.Formato, _RPTTMPBilRiclassDescr.CodiceTree, VisualizzaTotale, _RPTTMPBilRiclassDescr.TipoOperazione, \r\n" +
                                 "_RPTTMPBilRiclassDescr.IdRigaTotale \r\n" +
                             "FROM _RPTTMPBilRiclassDescr \r\n" +
-                            "INNER JOIN COGBilanciRighe ON (_RPTTMPBilRiclassDescr.IdRiga = COGBilanciRighe.IdRiga AND _RPTTMPBilRiclassDescr.IdBilancio = COGBilanciRighe.IdBilancio)");
+                            "INNER JOIN COGBilanciRighe ON (_RPTTMPBilRiclassDescr.IdRiga = COGBilanciRighe.IdRiga AND _RPTTMPBilRiclassDescr.IdBilancio = COGBilanciRighe.IdBilancio) \r\n" +
+                            "WHERE _RPTTMPBilRiclassDescr.UserName = @UserName AND _RPTTMPBilRiclassDescr.ItemName = @ItemName");
 
             
-            DataParameter idParam = new DataParameter("@idElaborazione", DataType.Decimal, idElaborazione);
-            db.ExecuteCommand(queryTesta.ToString(), idParam);
+            DataParameters righeParams = new DataParameters();
+            righeParams.Add(new DataParameter("@idElaborazione", DataType.Decimal, idElaborazione));
+            righeParams.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
+            righeParams.Add(new DataParameter("@ItemName", DataType.String, mItemName));
+            db.ExecuteCommand(queryTesta.ToString(), righeParams);
         }
         #endregion
 

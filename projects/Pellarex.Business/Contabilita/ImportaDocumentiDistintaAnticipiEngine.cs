@@ -322,11 +322,11 @@ namespace Pellarex.Contabilita
             sConnection.Append("WHERE LinkRiap.IDDistinta = 0 AND LinkRiap.TipoAnagrafica = 1 AND LinkRiap.Pareggiata = 0 ");
             if (Entity.ConsideraProvvisorie)
             {
-                sConnection.Append("AND LinkRiap.TipoRata = 0 AND LinkRiap.TipoDocumento = 21  ");
+                sConnection.Append("AND LinkRiap.TipoRata = 0 AND (LinkRiap.TipoDocumento = 21 OR LinkRiap.TipoDocumento = 22) ");
             }
             else
             {
-                sConnection.Append("AND LinkRiap.TipoRata = 0 AND (LinkRiap.TipoDocumento = 21 OR LinkRiap.TipoDocumento = 22) ");
+                sConnection.Append("AND LinkRiap.TipoRata = 0 AND LinkRiap.TipoDocumento = 21  ");
             }
 
             #region "Parametri di filtro"

@@ -92,8 +92,9 @@ namespace Pellarex.Contabilita
 			if (!string.IsNullOrEmpty(Entity.CodAttivita))
 			{
 				parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIVA", DataType.String, Operator.Equal, Entity.CodAttivita));
-				// With an activity code, the numbering year comes from DataDa, not from DataA.
-				parameters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIVA", DataType.Int, Operator.Equal, (short)Entity.DataDa.Year));
+				// With an activity code, the numbering year comes from DataDa, or from DataA when
+				// DataDa is not set.
+				parameters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIVA", DataType.Int, Operator.Equal, (short)(DBHelper.IsNullDate(Entity.DataDa) ? Entity.DataA : Entity.DataDa).Year));
 			}			
 			return parameters;
 		}

@@ -210,11 +210,11 @@ namespace Pellarex.Contabilita
                 }
                 else if (riga.State == EntityState.Added)
                 {
-                    InsertTemporaneaScadenze(riga, true, TempTableColumnState.Modified);
+                    UpdateTemporaneaScadenze(riga, true, TempTableColumnState.Added);
                 }
                 else
                 {
-                    UpdateTemporaneaScadenze(riga, true, TempTableColumnState.Added);
+                    InsertTemporaneaScadenze(riga, true, TempTableColumnState.Modified);
                 }
             }
 

@@ -79,13 +79,17 @@ namespace Pellarex.Contabilita
 			parameters.Add(new DataParameter("@CodNatura", DataType.String, this.Entity.CodNatura));
 
 			query.Append("SELECT * FROM TELNatureFornitore WHERE IdAnagrafica = @IdAnagrafica AND CodNatura = @CodNatura ");
+			if (fromModifica)
+			{
+				query.Append("AND IdNaturaFornitore <> @IdNaturaFornitore ");
+				parameters.Add(new DataParameter("@IdNaturaFornitore", DataType.Int, this.Entity.IdNaturaFornitore));
+			}
 
 			db.ExecuteRead(vDt, query.ToString(), parameters);
 
-			// A modified record is already stored, so one matching row is itself and more than one
-			// is a duplicate. A new record is a duplicate on any match. For example, editing with
-			// 2 rows found raises the error.
-			if ((fromModifica && vDt.Rows.Count > 1) || (!fromModifica && vDt.Rows.Count > 0))
+			// A modified record is already stored, so its own row is left out of the search. Any
+			// other matching row, for a new or a modified record, is a duplicate.
+			if (vDt.Rows.Count > 0)
 			{
 				messageList.Add(new MessageItem("Non è possibile salvare: è già presente un record contenente sia il fornitore che la natura selezionata.", -1, MessageType.Error));
 			}

@@ -485,7 +485,8 @@ namespace Pellarex.Contabilita
                 Logger.StopTime(commesse);
 
                 // ToList takes a snapshot of the rows before the loop. Without a job movement the
-                // row totals stay as they were. A row with no linked job lines gets 0.
+                // job total stays as it was, and without a detailed cost-centre movement the
+                // cost-centre total does. A row with no linked lines gets 0.
                 foreach (var rCont in Entity.GetRigheContabili().ToList())
                 {
                     if (Entity.GetMovimentoAnaliticoCom() != null)
@@ -493,8 +494,10 @@ namespace Pellarex.Contabilita
                         rCont.TotaleAnaliticaRigaCom = Entity.GetMovimentoAnaliticoCom().Righe.
                             Where(a => a.LinkIdRigaPrimaNota == rCont.IdRiga).
                             Sum(b => b.RicavoVB + b.CostoVB);
-
-                        rCont.TotaleAnaliticaRigaCdc = Entity.GetMovimentoAnaliticoCom().Righe.
+                    }
+                    if (Entity.GetMovimentoAnaliticoCdc() != null)
+                    {
+                        rCont.TotaleAnaliticaRigaCdc = Entity.GetMovimentoAnaliticoCdc().Righe.
                             Where(a => a.LinkIdRigaPrimaNota == rCont.IdRiga).
                             Sum(b => b.RicavoVB + b.CostoVB);
                     }

@@ -148,7 +148,11 @@ namespace Pellarex.Contabilita
                             file = file.Replace(" ", "_").Replace("/", "_");
                             string outputFile = Path.Combine(outputFolder, file);
                             List<VersamentiBanche> listaRighe = listaVersamenti.Where<VersamentiBanche>(a => a.IdBanca == banca.IdBanca).ToList<VersamentiBanche>();
-                            CompilaModelloF24(templateFileName, outputFile, Entity.DatiAnagrafici, listaRighe);
+                            // A form holds six rows, so a bank with more gets a further form for
+                            // each next six, its file name ending in "_2", "_3" and so on.
+                            for (int modulo = 0; modulo * 6 < listaRighe.Count; modulo++)
+                                CompilaModelloF24(templateFileName, modulo == 0 ? outputFile : Path.Combine(outputFolder, Path.GetFileNameWithoutExtension(file) + "_" + (modulo + 1).ToString() + ".pdf"),
+                                    Entity.DatiAnagrafici, listaRighe.Skip(modulo * 6).Take(6).ToList());
                         }
 
                         // comprimi e resituisci file
@@ -192,9 +196,8 @@ namespace Pellarex.Contabilita
 
                 ImpostaDatiAnagrafici(azienda, listaVersamenti, pdfFormFields);
 
-                // Only the first six rows of a bank are printed, one per form line. Rows beyond
-                // six are neither shown nor added to the balances. Row 0 always exists, because
-                // each bank group comes from a non-empty list.
+                // The caller passes at most six rows of a bank, one per form line. Row 0 always
+                // exists, because each bank group comes from a non-empty list.
                 ImpostaDatiVersamento(listaVersamenti[0], ref saldoDebito, ref saldoCredito, pdfFormFields,
                     TAG_Tributo1, TAG_Anno1, TAG_Debito1, TAG_Debito1_Dec, TAG_Credito1, TAG_Credito1_Dec);
 

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Tests.Core;
 using Xunit;
 
@@ -104,6 +107,48 @@ namespace Pellarex.Tests.Business
         {
             Assert.Equal(TipologiaDocumento.PrimaNotaProvvisoria, new PrimaNotaDocumentoProvvNavigazioneDocEntity().TipoDocumento);
             Assert.Equal(TipologiaDocumento.PrimaNotaDefinitiva, new PrimaNotaDocumentoDefNavigazioneDocEntity().TipoDocumento);
+        }
+
+        // With an activity code and only the end date, the VAT numbering year is the end date's (the entity's check accepts one open end).
+        [Fact]
+        public void The_vat_rate_list_with_only_an_end_date_takes_the_numbering_year_from_it()
+        {
+            var lista = new ListaAliquoteEntity { DataDa = DBHelper.NullDateValue, DataA = new System.DateTime(2025, 12, 31), CodAttivita = "1" };
+            using (new ServerUserContext("mario"))
+            {
+                var engine = TypeHelper.CreateNonPublic("Pellarex.Contabilita.ListaAliquoteEngine, Pellarex.Business", "ListaAliquote");
+                typeof(ReportEngineBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(engine, lista);
+
+                var selections = (DataParameters)engine.GetType().GetMethod("GetRecordSelections", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, null);
+
+                Assert.Equal((short)2025, selections["Anno"].Value);
+            }
+        }
+
+        // Rebuilt with consideraSituazioneCorrente false, every row goes to a fresh head, which then totals them.
+        [Fact]
+        public void Regenerating_the_job_entry_of_an_intra_document_linked_to_an_invoice_keeps_the_amounts_of_its_rows()
+        {
+            var parametri = new ParametriMovimentiAnaliticiComEntity
+            {
+                IdDocumento = 7,
+                TipoDocumento = TipologiaDocumento.Intra,
+                TipoDocumentoCollegato = TipologiaDocumento.FatturaRicevuta,
+                CodCausaleCommessa = "CC",
+                Segno = Segno.Positivo,
+                TipoRipartizione = TipoRipartoAnalitico.Costo,
+                DefaultRighe = new List<ParametriDefaultRigaPerCom>
+                {
+                    new ParametriDefaultRigaPerCom { IdRiga = 1, NrRiga = 1, Importo = 100m, SegnoCausaleAnaliticaRiga = Segno.Positivo }
+                },
+                DefaultRigheSpese = new List<ParametriDefaultRigaPerCom>()
+            };
+
+            MovimentoAnaliticoCom movimento = parametri.GeneraMovimentoAnalitico(false);
+
+            Assert.Equal(100m, movimento.Righe.Single().CostoVB);
+            Assert.Equal(100m, movimento.Testa.TotaleImportoVB);
+            Assert.Equal(0m, movimento.Testa.ScostamentoVB);
         }
     }
 }
