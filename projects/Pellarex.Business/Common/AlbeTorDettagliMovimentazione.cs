@@ -48,7 +48,7 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Classe", DataType.Date, classe));
+            dataParameters.Add(new DataParameter("Classe", DataType.String, classe));
             dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Lotti));
             return factory.GetEntityDataInfo<ClasseNumerazioneLotti>("ClasseNumerazioneLotti", dataParameters);
         }
@@ -60,7 +60,7 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Classe", DataType.Date, classe));
+            dataParameters.Add(new DataParameter("Classe", DataType.String, classe));
             dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Matricole));
             return factory.GetEntityDataInfo<ClasseNumerazioneMatricole>("ClasseNumerazioneMatricole", dataParameters);
         }

@@ -375,8 +375,8 @@ namespace Pellarex.Common
 
         /// <summary>
         /// The key column name follows TipoFamiglia, not the table chosen above. DocumentiTrading
-        /// has a table in GetTableNameDettaglioRighe but no case here, so it returns the empty
-        /// string, as do other unlisted families.
+        /// shares the ATT table, and its key, with CicloAttivo. Unlisted families return the empty
+        /// string.
         /// </summary>
         public string Pk
         {
@@ -396,6 +396,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.Produzione:
                         return "IdDoc";
                     case TipoFamigliaDocumento.CicloAttivo:
+                    case TipoFamigliaDocumento.DocumentiTrading:
                         return "IdDoc";
                 }
 

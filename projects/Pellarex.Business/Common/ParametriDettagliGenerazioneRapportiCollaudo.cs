@@ -221,7 +221,7 @@ namespace Pellarex.Common
 
         /// <summary>
         /// Key column name used with the tables above. Families not listed here, including
-        /// DocumentoGenerico and Fattura, give an empty string.
+        /// Consegna and Fattura, give an empty string.
         /// </summary>
         public string Pk
         {
@@ -232,6 +232,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.Offerta:
                     case TipoFamigliaDocumento.Ordine:
                     case TipoFamigliaDocumento.Produzione:
+                    case TipoFamigliaDocumento.DocumentoGenerico:
                         return "IdDoc";
                     case TipoFamigliaDocumento.Magazzino:
                         // Only Scontrino uses IdDoc within warehouse movements. PackingList and

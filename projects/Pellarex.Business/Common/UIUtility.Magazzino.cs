@@ -18,7 +18,7 @@ namespace Pellarex.Common
             arg.Key = 2;
         }
 
-        public static void BrowserStartProdottiClientiFornitori(string valDigitato,TipoControparte tipoClienteFornitore, short chiave)
+        public static void BrowserStartProdottiClientiFornitori(string valDigitato,TipoControparte tipoClienteFornitore, ref short chiave)
         {
             // Blank input sets key 1, but the switch below still replaces it for Fornitore (3) and
             // Varia (4). Cliente keeps 1.

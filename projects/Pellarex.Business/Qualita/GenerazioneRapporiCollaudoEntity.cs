@@ -707,7 +707,7 @@ namespace Pellarex.Qualita
 			,
 				UnitaMisura = rigaSelezioni.UnitaMisura
 			,
-				UnitaMisuraBase = rigaSelezioni.UnitaMisura
+				UnitaMisuraBase = rigaSelezioni.UnitaMisuraBase
 			,
 				Causale1 = rigaSelezioni.Causale
 			,

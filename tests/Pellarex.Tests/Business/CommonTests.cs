@@ -56,5 +56,17 @@ namespace Pellarex.Tests.Business
             numerazione.NumeroCompleto = "FT0000042/A";
             Assert.Equal(42, numerazione.GetUltimoNumero());
         }
+
+        [Fact]
+        public void The_product_search_key_is_adjusted_for_the_counterparty()
+        {
+            short chiave = 2;
+            UIUtility.BrowserStartProdottiClientiFornitori("VITE", TipoControparte.Fornitore, ref chiave);
+            Assert.Equal(3, chiave);
+
+            chiave = 5;
+            UIUtility.BrowserStartProdottiClientiFornitori("VITE", TipoControparte.Cliente, ref chiave);
+            Assert.Equal(1, chiave);
+        }
     }
 }

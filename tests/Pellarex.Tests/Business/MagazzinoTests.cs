@@ -10,6 +10,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Intrastat;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
+using Pellarex.Qualita;
 using Pellarex.Tests.Core;
 using Pellarex.Trasporti;
 using Pellarex.Vendite;
@@ -221,6 +222,27 @@ namespace Pellarex.Tests.Business
                     Assert.Empty(ddt.RigheErrore);
                 }
             }
+        }
+
+        // A row in boxes of 12 asks its lot details with the article's base unit beside the base quantity.
+        [Fact]
+        public void An_inspection_row_in_boxes_asks_its_lot_details_with_the_articles_base_unit()
+        {
+            var riga = new RigaSelezioneGenerazioneRapportiCollaudo
+            {
+                Articolo = "ART1",
+                UnitaMisura = "CF",
+                UnitaMisuraBase = "PZ",
+                Quantita = 2m,
+                QuantitaBase = 24m,
+                FattoreConversione = 12m,
+                GestitoLotti = true
+            };
+
+            ParametriDettagli parametri = new GenerazioneRapportiCollaudoEntity().GeneraParametriDettagli(riga, new DettagliRigaGenerazioneRapportiCollaudoResult());
+
+            Assert.Equal("CF", parametri.UnitaMisura);
+            Assert.Equal("PZ", parametri.UnitaMisuraBase);
         }
     }
 }
