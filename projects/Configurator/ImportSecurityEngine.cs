@@ -73,10 +73,10 @@ namespace Configurator
             bool importOk = true;
             if (groups != null)
                 importOk = ImportGroups(groups);
-            // Because of &&, users are imported only when every group went through without a
-            // single message.
+            // Users are imported even when a group produced a message; either one makes ImportOk
+            // false.
             if (users != null)
-                importOk = importOk && ImportUsers(users);
+                importOk &= ImportUsers(users);
             // The rows were inserted by direct SQL, so the table is reloaded before it is handed
             // back.
             Refresh(Entity.Errors);           

@@ -289,15 +289,14 @@ namespace Pellarex.Solleciti
                 {
                     StringBuilder sb = new StringBuilder();
                     sb.AppendFormat("UPDATE {0} SET Entita = @Entita ", Entity.Simulazione.TableName);
-                    // The key has no currency, so rows differing only in CodDivisa all receive the
-                    // same mail text.
-                    sb.Append("WHERE IdAnagrafica = @IdAnagrafica AND  IdDocumento = @IdDocumento AND TipoSollecito = @TipoSollecito ");
+                    sb.Append("WHERE IdAnagrafica = @IdAnagrafica AND  IdDocumento = @IdDocumento AND TipoSollecito = @TipoSollecito AND CodDivisa = @CodDivisa ");
                     DataParameters dp = new DataParameters();
 
                     dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, val.Key.IdAnagrafica));
                     dp.Add(new DataParameter("@IdDocumento", DataType.Int, val.Key.IdDocumento));
                     dp.Add(new DataParameter("@Entita", DataType.String, val.Value));
                     dp.Add(new DataParameter("@TipoSollecito", DataType.Int, val.Key.TipoSollecito));
+                    dp.Add(new DataParameter("@CodDivisa", DataType.String, val.Key.Divisa));
 
                     db.ExecuteCommand(sb.ToString(), dp);
                 }

@@ -29,5 +29,21 @@ namespace Pellarex.Solleciti
             this.Divisa = divisa;
         }
         #endregion Costruttori
+
+        #region Metodi
+        public override bool Equals(object obj)
+        {
+            var val = obj as KeyMailModificateSolleciti;
+
+            return val != null && base.Equals(val)
+                                && this.TipoSollecito == val.TipoSollecito
+                                && this.Divisa == val.Divisa;
+        }
+
+        public override int GetHashCode()
+        {
+            return unchecked(base.GetHashCode() * -1521134295 + TipoSollecito.GetHashCode()) * -1521134295 + (Divisa == null ? 0 : Divisa.GetHashCode());
+        }
+        #endregion Metodi
     }
 }
