@@ -364,7 +364,7 @@ namespace Pellarex.Produzione
 
             // The flag is raised only after the save has gone through. UpdateDataBag passes it on
             // together with the report number it reads back.
-            if (Entity.RapportoCollaudoDaGenerare)
+            if (Entity.RapportoCollaudoDaGenerare && Entity.IdModuloCampione != 0 && !string.IsNullOrEmpty(Entity.ClasseRapportoCollaudo) && !string.IsNullOrEmpty(Entity.LivelloIspezione))
             {
                 Entity.RapportoCollaudoGenerato = true;
             }
@@ -805,7 +805,7 @@ namespace Pellarex.Produzione
             {
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                 {
-                    if (Entity.RapportoCollaudoDaGenerare && Entity.RapportoCollaudoDaGenerare)
+                    if (Entity.RapportoCollaudoDaGenerare && Entity.IdModuloCampione != 0 && !string.IsNullOrEmpty(Entity.ClasseRapportoCollaudo) && !string.IsNullOrEmpty(Entity.LivelloIspezione))
                     {
                         RapportoCollaudoGenerazione generazione = new RapportoCollaudoGenerazione();
                         generazione.DataRegistrazione = Entity.DataReg;

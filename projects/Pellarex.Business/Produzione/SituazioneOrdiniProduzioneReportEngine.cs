@@ -52,7 +52,7 @@ namespace Pellarex.Produzione
                 // Da, A order. If only one end is set, no date condition is added, yet the header
                 // still prints that end.
                 DateTime[] values = new DateTime[] { Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA };
-                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", DataType.Date, Operator.In, values));
+                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", DataType.Date, Operator.Between, values));
             }
 
             UtilityGestionaleDataLayer udl = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");

@@ -385,7 +385,7 @@ namespace Pellarex.Statistiche
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.IdAgente:
-                    selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
+                    selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(T.IdAgente, 0) <> 0 THEN CAST(T.IdAgente AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') ELSE 'Altro' END, ");
@@ -436,7 +436,7 @@ namespace Pellarex.Statistiche
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.IdAgente:
-                    selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
+                    selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(T.IdAgente, 0) <> 0 THEN CAST(T.IdAgente AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') ELSE 'Altro' END, ");

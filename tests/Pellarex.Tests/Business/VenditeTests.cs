@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
+using Pellarex.Statistiche;
 using Pellarex.Vendite;
 using Xunit;
 
@@ -88,6 +90,25 @@ namespace Pellarex.Tests.Business
 
             packingList.SetNumerazioneDocumento(prossimo, true);
             Assert.Equal("PL/8", packingList.NumeroDocumento);
+        }
+
+        /// <summary>The document-side level columns of the turnover-against-budget query, built as AnalisiDinamicheBudgetEngine's data layer builds them.</summary>
+        private static string LivelliFatturato(TipoValoreCriterioBudget primo, TipoValoreCriterioBudget secondo)
+        {
+            var dataLayer = (StatisticheDataLayer)TypeHelper.CreateNonPublic("Pellarex.Statistiche.StatisticheDataLayer, Pellarex.Business", "AnalisiDinamicheBudget");
+            return (string)typeof(StatisticheDataLayer).GetMethod("CostruisciQuerySelectFatturato", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dataLayer, new object[] { primo, secondo });
+        }
+
+        [Fact]
+        public void Sales_by_agent_group_the_documents_by_their_agent_and_not_by_their_customer()
+        {
+            string agentePrimo = LivelliFatturato(TipoValoreCriterioBudget.IdAgente, TipoValoreCriterioBudget.CodArt);
+            string agenteSecondo = LivelliFatturato(TipoValoreCriterioBudget.CodArea, TipoValoreCriterioBudget.IdAgente);
+
+            Assert.NotEqual(LivelliFatturato(TipoValoreCriterioBudget.IdCliente, TipoValoreCriterioBudget.CodArt), agentePrimo);
+            Assert.NotEqual(LivelliFatturato(TipoValoreCriterioBudget.CodArea, TipoValoreCriterioBudget.IdCliente), agenteSecondo);
+            Assert.Contains("T.IdAgente", agentePrimo);
+            Assert.Contains("T.IdAgente", agenteSecondo);
         }
     }
 }
