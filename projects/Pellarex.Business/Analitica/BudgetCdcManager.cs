@@ -173,7 +173,8 @@ namespace Pellarex.Analitica
                         }
                     }
                 case ("CMEsportazioneBudget"):
-                    if (this.Entity.EntityState == CardEntityState.Added)
+                    // Export reads the saved budget rows, so it needs a saved card.
+                    if (this.Entity.EntityState != CardEntityState.Added)
                     {
                         return true;
                     }

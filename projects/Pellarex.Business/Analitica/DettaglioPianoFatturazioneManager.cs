@@ -75,8 +75,9 @@ namespace Pellarex.Analitica
 					case "Servizio":
 						if (!string.IsNullOrWhiteSpace(riga.Servizio))
 						{
-							// The description comes from the last browser pick, so it matches only
-							// when the service was chosen there.
+							// The description comes from the last browser result. A typed code is
+							// decoded the same way before the cell is committed, so it matches
+							// whether the service was picked or typed.
 							riga.Descrizione = DettaglioPianoFatturazione_Servizio.LastBrowserResult.Description;
 						}
 						else

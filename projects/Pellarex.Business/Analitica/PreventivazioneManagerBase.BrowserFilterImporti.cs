@@ -277,9 +277,9 @@ namespace Pellarex.Analitica {
             switch (currentRow.TipologiaMovimento) {
                 case TipoMovimentoAnalitico.LavorazioneInterna:
                 case TipoMovimentoAnalitico.Manodopera:
-                case TipoMovimentoAnalitico.LavorazioneEsterna:
                     lavInternaOEsterna = currentRow.LavorazioneInterna;
                     break;
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
                 case TipoMovimentoAnalitico.ManodoperaEsternaForfait:
                     lavInternaOEsterna = currentRow.LavorazioneEsterna;
                     break;

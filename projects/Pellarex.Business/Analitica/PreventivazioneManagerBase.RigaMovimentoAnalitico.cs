@@ -371,20 +371,20 @@ namespace Pellarex.Analitica
                                 // Moltiplicatore is a percentage added on top of the default
                                 // regime's rate. For example, a base of 20 with Moltiplicatore 25
                                 // gives 20 / 100 × 25 + 20 = 25.
-                                currentRow.CostoUnitario = ((costoBase / (decimal)100) * regime.Moltiplicatore) + costoBase;
+                                currentRow.CostoUnitario = ApplicaImposta(((costoBase / (decimal)100) * regime.Moltiplicatore) + costoBase, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                             }
                             else
                             {
-                                currentRow.CostoUnitario = regime.CostoOrario;
+                                currentRow.CostoUnitario = ApplicaImposta(regime.CostoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                             }
                             if (regime.RicavoOrario == decimal.Zero && !String.IsNullOrWhiteSpace(personale.RegimeOrarioDefault))
                             {
                                 var ricavoBase = personale.GetRegimeCostoOrario(personale.RegimeOrarioDefault).RicavoOrario;
-                                currentRow.RicavoOrario = ((ricavoBase / (decimal)100) * regime.Moltiplicatore) + ricavoBase;
+                                currentRow.RicavoOrario = ApplicaImposta(((ricavoBase / (decimal)100) * regime.Moltiplicatore) + ricavoBase, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                             }
                             else
                             {
-                                currentRow.RicavoOrario = regime.RicavoOrario;
+                                currentRow.RicavoOrario = ApplicaImposta(regime.RicavoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                             }
                         }
                         else
@@ -418,15 +418,15 @@ namespace Pellarex.Analitica
                     // A zero hourly cost or revenue falls back to the worker's labour cost or
                     // revenue. The cost-allocation type decides which of the two becomes the unit
                     // value.
-                    currentRow.CostoUnitario = personale.CostoOrario == 0 ? personale.CostoManodopera : personale.CostoOrario;
+                    currentRow.CostoUnitario = ApplicaImposta(personale.CostoOrario == 0 ? personale.CostoManodopera : personale.CostoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                 }
                 else
                 {
-                    currentRow.CostoUnitario = personale.RicavoOrario == 0 ? personale.RicavoManodopera : personale.RicavoOrario;
+                    currentRow.CostoUnitario = ApplicaImposta(personale.RicavoOrario == 0 ? personale.RicavoManodopera : personale.RicavoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                 }
-                // RicavoOrario takes the worker's hourly revenue as it stands, even when the unit
-                // value above came from the labour fallback.
-                currentRow.RicavoOrario = personale.RicavoOrario;
+                // RicavoOrario takes the worker's hourly revenue, even when the unit value above
+                // came from the labour fallback.
+                currentRow.RicavoOrario = ApplicaImposta(personale.RicavoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                 OnDataSlaveChanged_CostoUnitario(currentRow);
                 SetRigaRicavoGenerico(currentRow, personale);
                 Entity.CalcolaTotali();
@@ -445,16 +445,11 @@ namespace Pellarex.Analitica
 
         protected virtual void OnDataSlaveChanged_CostoUnitario(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            this.RunWithoutNotification(() =>
-            {
-                // Every path that changes the unit cost or hourly revenue ends here.
-                // ApplicaImposta is applied with PERSONALE for every row type, and this includes
-                // values that callers have already passed through ApplicaImposta.
-                currentRow.CostoUnitario = ApplicaImposta(currentRow.CostoUnitario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
-                currentRow.RicavoOrario = ApplicaImposta(currentRow.RicavoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
-            });
-            // The amount is rebuilt from the unit value after both assignments above. Totals are
-            // recalculated only after that, so they see the new amount.
+            // Every path that changes the unit cost or hourly revenue ends here. ApplicaImposta is
+            // applied by the callers where they read a value, with their own article type, and not
+            // here, so a value already taxed is not taxed again and a typed value stays as typed.
+            // The amount is rebuilt from the unit value. Totals are recalculated only after that,
+            // so they see the new amount.
             AggiornaImportoDaValoreUnitario(currentRow);
 
             Entity.CalcolaTotali();

@@ -382,6 +382,7 @@ namespace Pellarex.Analitica
                         righeAnalitiche = Entity.RighePreventivoServiziCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
 
+                    case TipoArticolo.MACCHINARIO:
                     case TipoArticolo.LavorazioneInterna:
                         righeAnalitiche = Entity.RighePreventivoLavIntCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
