@@ -171,20 +171,21 @@ namespace Pellarex.Agenti
             StringBuilder sql = new StringBuilder();
             sql.Append("UPDATE T ");
             sql.Append("SET T.Definitivo = 1 ");
+            // The table and the user restriction apply with or without filters.
+            dp.Add(new DataParameter("@UTENTE", DataType.String, UserContext.Current.User));
+            sql.Append("FROM ATTRapTeste T ");
+            sql.Append("WHERE DBO.FUNIsUtenteAgente(@UTENTE,IdAnagrafica) = 1 ");
             if (idAnagrafica != 0 ||
                 !DBHelper.IsNullDate(dataRapportoDa) ||
                 !DBHelper.IsNullDate(dataRapportoA) ||
                 !DBHelper.IsNullDate(dataRiferimentoDa) ||
                 !DBHelper.IsNullDate(dataRiferimentoA))
             {
-                dp.Add(new DataParameter("@UTENTE", DataType.String, UserContext.Current.User));
                 dp.Add(new DataParameter("@dataRapportoDa", DataType.Date, dataRapportoDa));
                 dp.Add(new DataParameter("@dataRapportoA", DataType.Date, dataRapportoA));
                 dp.Add(new DataParameter("@dataRiferimentoDa", DataType.Date, dataRiferimentoDa));
                 dp.Add(new DataParameter("@dataRiferimentoA", DataType.Date, dataRiferimentoA));
 
-                sql.Append("FROM ATTRapTeste T ");
-                sql.Append("WHERE DBO.FUNIsUtenteAgente(@UTENTE,IdAnagrafica) = 1");
                 sql.Append("AND DataRapporto BETWEEN @dataRapportoDa AND @dataRapportoA ");
                 sql.Append("AND DataRiferimento BETWEEN @dataRiferimentoDa AND @dataRiferimentoA ");
                 

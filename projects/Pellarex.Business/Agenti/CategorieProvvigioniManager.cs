@@ -99,11 +99,11 @@ namespace Pellarex.Agenti
                     this.DynamicContainers.HiddenContainers.Add("ScalaValori");
                     break;
                 case TipoScalaProvvigione.ValoreUnitario:
-                    this.DynamicContainers.HiddenContainers.Add("ScalaValori");
+                    this.DynamicContainers.HiddenContainers.Add("ScalaSconti");
                     this.DynamicContainers.HiddenContainers.Add("PercentualeFissa");
                     break;
                 case TipoScalaProvvigione.PercentualeSconto:
-                    this.DynamicContainers.HiddenContainers.Add("ScalaSconti");
+                    this.DynamicContainers.HiddenContainers.Add("ScalaValori");
                     this.DynamicContainers.HiddenContainers.Add("PercentualeFissa");
                     break;
                 default:

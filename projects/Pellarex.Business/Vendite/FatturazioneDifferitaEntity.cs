@@ -81,7 +81,7 @@ namespace Pellarex.Vendite
         [DataParameter(Group = "Filtri", Name = "TipoDocumento")]
         public override TipologiaDocumento TipoDocumentoOrigine
         {
-            get { return TipologiaDocumento.BozzaFormaleAccompagnatoria; }
+            get { return TipologiaDocumento.DDTEmesso; }
             set { }
         }
 
@@ -92,7 +92,7 @@ namespace Pellarex.Vendite
         [DataParameter(Group = "Filtri", Name = "TipoDocumentoDestinazione")]
         public override TipologiaDocumento TipoDocumentoDestinazione
         {
-            get { return TipologiaDocumento.DdtDifferito; }
+            get { return TipologiaDocumento.FatturaEmessa; }
             set { }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Pellarex.Agenti;
 using Pellarex.Common;
 using Pellarex.Enum;
@@ -66,6 +67,23 @@ namespace Pellarex.Tests.Business
                 matrice.CategoriaCliente = "C1";
                 matrice.CategoriaProvvigione = "P1";
                 Assert.True(BusinessEngines.Check(matrice).IsEmpty);
+            }
+        }
+
+        [Theory]
+        [InlineData(TipoScalaProvvigione.ValoreUnitario, "ScalaSconti")]
+        [InlineData(TipoScalaProvvigione.PercentualeSconto, "ScalaValori")]
+        public void A_commission_category_shows_the_scale_of_its_own_type_and_hides_the_other_scale_and_the_fixed_percentage(TipoScalaProvvigione tipo, string altraScala)
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new CategorieProvvigioniManager())
+            {
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new CategorieProvvigioniEntity { TipoScalaProvvigione = tipo });
+
+                typeof(CategorieProvvigioniManager).GetMethod("OnDataChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(manager, new object[] { new DataChangedEventArgs { Property = "TipoScalaProvvigione" } });
+
+                Assert.Equal(new[] { "PercentualeFissa", altraScala }, manager.DynamicContainers.HiddenContainers.OrderBy(n => n));
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +9,7 @@ using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
 using Pellarex.Statistiche;
+using Pellarex.Tests.Core;
 using Pellarex.Vendite;
 using Xunit;
 
@@ -109,6 +111,23 @@ namespace Pellarex.Tests.Business
             Assert.NotEqual(LivelliFatturato(TipoValoreCriterioBudget.CodArea, TipoValoreCriterioBudget.IdCliente), agenteSecondo);
             Assert.Contains("T.IdAgente", agentePrimo);
             Assert.Contains("T.IdAgente", agenteSecondo);
+        }
+
+        [Fact]
+        public void The_deferred_invoicing_wizard_offers_only_non_accompanying_invoice_properties_for_the_invoices_it_makes_from_delivery_notes()
+        {
+            using (var login = new ServerUserContext("mario"))
+            using (var manager = new FatturazioneDifferitaManager())
+            {
+                login.Context.SetData("DataApp", new DateTime(2026, 3, 2));
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new FatturazioneDifferitaEntity());
+                typeof(DocumentMorphingManager).GetField("mProprietaDocumento", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new ProprietaDocumentoOperativo());
+                var arg = new BrowserFilterArg("ProprietaDestinazione", 0) { Filters = new DataParameters() };
+
+                typeof(DocumentMorphingManager).GetMethod("ProprietaDestinazione_BrowserFilter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { arg });
+
+                Assert.Equal(false, arg.Filters["Accompagnatoria"]?.Value);
+            }
         }
     }
 }
