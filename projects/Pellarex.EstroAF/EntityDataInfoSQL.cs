@@ -17,7 +17,7 @@ namespace Pellarex.EstroAF
         }
 
         [DataMember]
-        public bool IsValid { get; set; }
+        public new bool IsValid { get { return base.IsValid; } set { base.IsValid = value; } }
 
         [DataMember]
         public DataTable Data { get; set; }

@@ -659,7 +659,7 @@ namespace Pellarex.Common
                     {
                         retTabellaEvasione = "MAGScontriniDettaglioEvasione";
                     }
-                    else if (tipoDocumento == TipologiaDocumento.Scontrini)
+                    else if (tipoDocumento == TipologiaDocumento.PackingList)
                     {
                         retTabellaEvasione = "ATTPackingDettaglioEvasione";
                     }

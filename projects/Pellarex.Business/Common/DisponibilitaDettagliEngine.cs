@@ -502,26 +502,27 @@ namespace Pellarex.Common
                     ("MAGMovimentiDettagli", dataParams);
 
                 // RelationInfo is the key that pairs each availability row with its movement rows,
-                // so it must be built exactly as at the next block: the same field order, with
-                // null strings treated as empty. For example, IdLotto 12, IdMatricola 0, every
-                // variant and coordinate 0, Commessa "C1" and the other strings null give
-                // "120000000000C1".
+                // so it must be built exactly as at the next block: the same field order, joined by
+                // underscores, with null strings treated as empty. For example, IdLotto 12,
+                // IdMatricola 0, every variant and coordinate 0, Commessa "C1" and the other strings
+                // null give "12_0_0_0_0_0_0_0_0_0_0__C1_". The separator keeps lot 1 with serial 20
+                // apart from lot 12 with serial 0.
                 righeMaster.ForEach(a =>
-                    a.RelationInfo = a.IdLotto.ToString() + a.IdMatricola.ToString() + a.IdVariante1.ToString() 
-                    + a.IdVariante2.ToString() + a.IdVariante3.ToString() + a.IdVariante4.ToString() 
-                    + a.IdVariante5.ToString() + a.IdCoordinataX.ToString() + a.IdCoordinataY.ToString() 
-                    + a.IdCoordinataZ.ToString() + a.IdCoordinataW.ToString() 
-                    + (a.Attributo == null ? "" : a.Attributo) +
-                    (a.Commessa == null ? "" : a.Commessa) + (a.SottoCommessa == null ? "" : a.SottoCommessa));
+                    a.RelationInfo = a.IdLotto.ToString() + "_" + a.IdMatricola.ToString() + "_" + a.IdVariante1.ToString() 
+                    + "_" + a.IdVariante2.ToString() + "_" + a.IdVariante3.ToString() + "_" + a.IdVariante4.ToString() 
+                    + "_" + a.IdVariante5.ToString() + "_" + a.IdCoordinataX.ToString() + "_" + a.IdCoordinataY.ToString() 
+                    + "_" + a.IdCoordinataZ.ToString() + "_" + a.IdCoordinataW.ToString() 
+                    + "_" + (a.Attributo == null ? "" : a.Attributo) + "_" +
+                    (a.Commessa == null ? "" : a.Commessa) + "_" + (a.SottoCommessa == null ? "" : a.SottoCommessa));
 
                 // Must mirror the master key above field by field. Changing either expression
                 // alone leaves movement rows with no parent.
-                righeDetail.ForEach(a => a.RelationInfo = a.IdLotto.ToString() + a.IdMatricola.ToString() + a.IdVariante1.ToString()
-                 + a.IdVariante2.ToString() + a.IdVariante3.ToString() + a.IdVariante4.ToString()
-                 + a.IdVariante5.ToString() + a.IdCoordinataX.ToString() + a.IdCoordinataY.ToString()
-                 + a.IdCoordinataZ.ToString() + a.IdCoordinataW.ToString()
-                 + (a.Attributo == null ? "" : a.Attributo) +
-                    (a.Commessa == null ? "" : a.Commessa) + (a.SottoCommessa == null ? "" : a.SottoCommessa));
+                righeDetail.ForEach(a => a.RelationInfo = a.IdLotto.ToString() + "_" + a.IdMatricola.ToString() + "_" + a.IdVariante1.ToString()
+                 + "_" + a.IdVariante2.ToString() + "_" + a.IdVariante3.ToString() + "_" + a.IdVariante4.ToString()
+                 + "_" + a.IdVariante5.ToString() + "_" + a.IdCoordinataX.ToString() + "_" + a.IdCoordinataY.ToString()
+                 + "_" + a.IdCoordinataZ.ToString() + "_" + a.IdCoordinataW.ToString()
+                 + "_" + (a.Attributo == null ? "" : a.Attributo) + "_" +
+                    (a.Commessa == null ? "" : a.Commessa) + "_" + (a.SottoCommessa == null ? "" : a.SottoCommessa));
             }
 
             // Master and detail rows are linked by plain string equality of their RelationInfo

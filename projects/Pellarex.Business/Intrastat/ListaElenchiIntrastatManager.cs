@@ -83,6 +83,9 @@ namespace Pellarex.Intrastat
 					AbilitaDettaglioDocumento();
 					break;
 				case "Elenco":
+					// The previous counterparty is cleared because its ID belongs to the other
+					// registry.
+					Entity.IdAnagrafica = 0;
 					ImpostaViewNameControparte();
 					break;
 				case "Lista":
@@ -136,17 +139,15 @@ namespace Pellarex.Intrastat
 
 		private void ImpostaViewNameControparte()
 		{
-			// Any value other than Acquisizioni uses customers; the previous counterparty is
-			// cleared because its ID belongs to the other registry.
+			// Any value other than Acquisti uses customers. The counterparty is kept, so a loaded
+			// list keeps its stored one; a change of Elenco clears it in OnDataChanged.
 			if(Entity.Elenco == TipoElencoIntrastat.Acquisti)
 			{
-				Entity.IdAnagrafica = 0;
 				Controparte.ViewName = "AnagraficaFornitori";
 				mTipoControparte = TipoAnagraficaOperativa.Fornitore;
 			}
 			else
 			{
-				Entity.IdAnagrafica = 0;
 				Controparte.ViewName = "AnagraficaClienti";
 				mTipoControparte = TipoAnagraficaOperativa.Cliente;
 			}

@@ -244,5 +244,28 @@ namespace Pellarex.Tests.Business
             Assert.Equal("CF", parametri.UnitaMisura);
             Assert.Equal("PZ", parametri.UnitaMisuraBase);
         }
+
+        [Fact]
+        public void An_intrastat_list_opened_with_per_document_detail_keeps_its_stored_counterparty()
+        {
+            using (var login = new ServerUserContext("mario"))
+            {
+                login.Context.SetData("DataApp", new DateTime(2024, 5, 1));
+                var lista = new ListaElenchiIntrastatEntity { ReportSources = new ReportSources { new ReportSource { Name = "AcquistiIntraBis" }, new ReportSource { Name = "AcquistiIntraBisDettaglio" } } };
+                lista.Elenco = TipoElencoIntrastat.Acquisti;
+                lista.DettaglioDocumento = true;
+                lista.IdAnagrafica = 42;
+                using (var manager = new ListaElenchiIntrastatManager())
+                {
+                    typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, lista);
+
+                    typeof(ListaElenchiIntrastatManager).GetMethod("OnDataLoaded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
+
+                    Assert.Equal(42, lista.IdAnagrafica);
+                    Assert.Equal("AnagraficaFornitori", manager.Controparte.ViewName);
+                    Assert.False(manager.Controparte.IsReadOnly);
+                }
+            }
+        }
     }
 }
