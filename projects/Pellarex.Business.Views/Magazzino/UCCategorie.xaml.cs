@@ -64,11 +64,12 @@ namespace Pellarex.Magazzino
 			if (categoria != null)
 			{
                 // Set before raising so handlers read the new category here. SetCurrentValue below
-                // clears the list without removing a binding on ArticoliPerCategoria.
+                // clears the list without removing a binding on ArticoliPerCategoria, before the
+                // handlers load the articles of the new category.
                 CategoriaSelezionata = categoria;
-                RaiseEvent(new RoutedEventArgs(CategoriaSelectedEvent));
                 //reset the articoli per categoria
                 this.SetCurrentValue(UCCategorie.ArticoliPerCategoriaProperty, null);
+                RaiseEvent(new RoutedEventArgs(CategoriaSelectedEvent));
             }        
         }
         private void LbxArticoli_SelectionChanged(object sender, SelectionChangedEventArgs e)

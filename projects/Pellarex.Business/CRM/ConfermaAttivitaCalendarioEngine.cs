@@ -121,7 +121,9 @@ namespace Pellarex.CRM
 				}
 				else
 				{
-					attivitaEntity.EntityState = CardEntityState.Modified;
+					// An occurrence built above from the series parent stays Added, so it is inserted.
+					if (Entity.IdAttivita != 0)
+						attivitaEntity.EntityState = CardEntityState.Modified;
 
 					attivitaEntity.Subject = Entity.Subject;
                     // Date and time of day are stored apart; seconds are dropped, as in Read.

@@ -833,23 +833,24 @@ namespace Pellarex.CRM
 				commandText.Append("AND Cliente = 1 ");
 
 			commandText.Append(" WHERE ");
+			// OR is put only between conditions, since any identifier may be the first with a value.
 			if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
 			{
 				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore1))
 					commandJoins.AppendFormat("{0} like @ValoreCampo1 ", campo1);
 				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore2))
-					commandJoins.AppendFormat("OR {0} like @ValoreCampo2 ", campo2);
+					commandJoins.AppendFormat("{0}{1} like @ValoreCampo2 ", commandJoins.Length > 0 ? "OR " : string.Empty, campo2);
 				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore3))
-					commandJoins.AppendFormat("OR {0} like @ValoreCampo3 ", campo3);
+					commandJoins.AppendFormat("{0}{1} like @ValoreCampo3 ", commandJoins.Length > 0 ? "OR " : string.Empty, campo3);
 			}
 			else
 			{
 				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore1))
 					commandJoins.AppendFormat("{0} = @ValoreCampo1 ", campo1);
 				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore2))
-					commandJoins.AppendFormat("OR {0} = @ValoreCampo2 ", campo2);
+					commandJoins.AppendFormat("{0}{1} = @ValoreCampo2 ", commandJoins.Length > 0 ? "OR " : string.Empty, campo2);
 				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore3))
-					commandJoins.AppendFormat("OR {0} = @ValoreCampo3 ", campo3);
+					commandJoins.AppendFormat("{0}{1} = @ValoreCampo3 ", commandJoins.Length > 0 ? "OR " : string.Empty, campo3);
 			}
 
 			// With no usable identifier value nothing is queried, which avoids running a bare

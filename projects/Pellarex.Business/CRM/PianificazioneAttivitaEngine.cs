@@ -605,9 +605,11 @@ namespace Pellarex.CRM
                 if (oraInizioAttivita >= operatore.OraInizioPausa && oraInizioAttivita < operatore.OraFinePausa)
                     oraInizioAttivita = operatore.OraFinePausa;
 
+                // With overlapping allowed, an activity that runs past the planning end moves to the
+                // next working day when it fits in a whole planning window; a longer one stays.
                 if (this.Entity.SovrapponiAttivitaOperatore)
                 {
-                    if (oraInizioAttivita + this.Entity.Durata > operatore.OraFinePianificazione && this.Entity.Durata < operatore.OraFinePianificazione - oraInizioAttivita)
+                    if (oraInizioAttivita + this.Entity.Durata > operatore.OraFinePianificazione && this.Entity.Durata <= operatore.OraFinePianificazione - operatore.OraInizioPianificazione)
                     {
                         dataInizioAttivita = this.ProssimoGiornoLavorativo(dataInizioAttivita, calendario);
                         oraInizioAttivita = operatore.OraInizioPianificazione;
@@ -619,8 +621,8 @@ namespace Pellarex.CRM
 
                     // The day is moved forward until the activity, placed after existing bookings,
                     // ends by the operator's planning end. Each new day restarts from the planning
-                    // start hour.
-                    while (oraInizioAttivita + this.Entity.Durata > operatore.OraFinePianificazione)
+                    // start hour. An activity longer than the planning window stays, as above.
+                    while (oraInizioAttivita + this.Entity.Durata > operatore.OraFinePianificazione && this.Entity.Durata <= operatore.OraFinePianificazione - operatore.OraInizioPianificazione)
                     {
                         dataInizioAttivita = this.ProssimoGiornoLavorativo(dataInizioAttivita, calendario);
                         oraInizioAttivita = operatore.OraInizioPianificazione;

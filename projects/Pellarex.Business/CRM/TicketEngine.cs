@@ -343,18 +343,19 @@ namespace Pellarex.CRM
 
     /// <summary>
     /// Must run before base.Update, so the rows are written with the id of the appointment
-    /// generated for them. Rows not in the map keep their IdAttivitaCollegata.
+    /// generated for them, on a new ticket and on a saved one alike. Rows not in the map keep
+    /// their IdAttivitaCollegata.
     /// </summary>
     protected override void Update(DataDB db)
     {
-      if (this.Entity.EntityState == CardEntityState.Added)
+      if (this.Entity.EntityState != CardEntityState.Deleted)
       {
         foreach (RigaAttivitaTicket rigaAttivitaTicket in this.Entity.RigheAttivitaTicket)
         {
           if (mdictAttivitaTicket.ContainsKey(rigaAttivitaTicket.IdAttivita))
           {
             rigaAttivitaTicket.IdAttivitaCollegata = mdictAttivitaTicket[rigaAttivitaTicket.IdAttivita].IdAttivita;
-
+            rigaAttivitaTicket.StatoAttivitaCRM = StatoAttivitaCRMCollegata.Salvato;
           }
         }
       }

@@ -818,21 +818,22 @@ namespace Pellarex.Cespiti
             sqlSubQuery.Append("HAVING ISNULL(SUM(ISNULL(CostoStorico,0)),0) / ISNULL(SUM(ISNULL(Qta,0)),0) >= @Limite) ");
 
 
-            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
-            sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
-
-            dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
-
-            sqlQuery.Clear();
-
+            // The fiscal rows go last: the subquery reads the fiscal table.
             sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaCivilistici);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
 
             sqlQuery.Clear();
-            
+
             sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFinanziari);
+            sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
+
+            dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
+
+            sqlQuery.Clear();
+            
+            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
@@ -865,14 +866,15 @@ namespace Pellarex.Cespiti
             sqlSubQuery.AppendFormat("+ ISNULL((SELECT IsNull(quoteEs.VariazioneFondo, 0) FROM {0} as quoteEs ", nomeTabellaFiscali);
             sqlSubQuery.AppendFormat("WHERE ((quoteEs.Esercizio = @Esercizio AND quoteEs.CodCespite = {0}.CodCespite))),0)) = 0 )) ", nomeTabellaFiscali);
 
-            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
+            // The fiscal rows go after the financial ones: the subquery reads the fiscal table.
+            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFinanziari);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
 
             sqlQuery.Clear();
 
-            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFinanziari);
+            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), parameters);
@@ -915,13 +917,7 @@ namespace Pellarex.Cespiti
             sqlSubQuery.Append("GROUP BY CodCespite ");
             sqlSubQuery.Append("HAVING ISNULL(SUM(ISNULL(Qta,0)),0) = 0) ");
 
-            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
-            sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
-
-            dataDB.ExecuteCommand(sqlQuery.ToString());
-
-            sqlQuery.Clear();
-
+            // The fiscal rows go last: the subquery reads the fiscal table.
             sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaCivilistici);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
@@ -930,6 +926,13 @@ namespace Pellarex.Cespiti
             sqlQuery.Clear();
 
             sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFinanziari);
+            sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
+
+            dataDB.ExecuteCommand(sqlQuery.ToString());
+
+            sqlQuery.Clear();
+
+            sqlQuery.AppendFormat("DELETE {0} ", nomeTabellaFiscali);
             sqlQuery.AppendFormat("WHERE CodCespite IN {0} ", sqlSubQuery.ToString());
 
             dataDB.ExecuteCommand(sqlQuery.ToString());

@@ -150,7 +150,10 @@ namespace Pellarex.Produzione
                     dataParameters.Add(new DataParameter("@RelationInfo", DataType.String, Entity.RigaMasterModificata.RelationInfo));
                     dataParameters.Add(new DataParameter("@OrdNode", DataType.String, Entity.RigaMasterModificata.OrdNode));
                     dataParameters.Add(new DataParameter("@OldQta", DataType.Decimal, Entity.RigaMasterModificata.OldQta));
-                    dataParameters.Add(new DataParameter("@NewQta", DataType.Decimal, Entity.RigaMasterModificata.NewQta));
+                    // A quantity of zero scales the rows beneath to a quantity of 1, so they keep
+                    // per-unit amounts that a later quantity scales back; the manager sends an old
+                    // quantity of 0 as 1.
+                    dataParameters.Add(new DataParameter("@NewQta", DataType.Decimal, Entity.RigaMasterModificata.NewQta != 0 ? Entity.RigaMasterModificata.NewQta : 1));
                     // A quantity of zero deselects the row and everything beneath it; any other
                     // value selects them.
                     dataParameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaMasterModificata.NewQta != 0));

@@ -1522,19 +1522,21 @@ namespace Pellarex.Produzione
                 // and movement number.
                 List<RigaDettaglioEvasioneCommon> rowsDettaglioEvasioneVecchi = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(strSql.ToString(), sqlParams);
 
-                strSql.Clear();
-                strSql.AppendFormat("DELETE {0} ", sTabellaMov);
-                strSql.Append("WHERE IdDoc = @IdDocCollegato AND IdRiga = @IdRigaCollegata AND ");
-                strSql.Append("IdLotto = 0 AND IdMatricola = 0 AND IdCoordinataW = 0 AND IdCoordinataX = 0 AND IdCoordinataY = 0 AND IdCoordinataZ = 0 AND ");
-                strSql.Append("IdVariante1 = 0 AND IdVariante2 = 0 AND IdVariante3 = 0 AND IdVariante4 = 0 AND IdVariante5 = 0 AND ");
-                strSql.Append("ISNULL(Attributo,'') = '' AND ISNULL(CodCommessa,'') = '' AND ISNULL(CodSottoCommessa,'') = '' ");
-                db.ExecuteCommand(strSql.ToString(), sqlParams);
-
+                // The evasione rows are deleted first, while the placeholder movement rows they
+                // join to still exist.
                 //cancello i dettagli di evasione
                 strSql.Clear();
                 strSql.AppendFormat("DELETE {0} FROM {0} ev ", sTabellaEvasione);
                 strSql.AppendFormat("INNER JOIN {0} mv ON ev.IdDoc = mv.IdDoc AND ev.IdRiga = mv.IdRiga AND ev.NrDettaglio = mv.NrDettaglio AND ev.NrDettaglioMov = mv.NrDettaglioMov ", sTabellaMov);
                 strSql.Append("WHERE mv.IdDoc = @IdDocCollegato AND mv.IdRiga = @IdRigaCollegata AND ");
+                strSql.Append("IdLotto = 0 AND IdMatricola = 0 AND IdCoordinataW = 0 AND IdCoordinataX = 0 AND IdCoordinataY = 0 AND IdCoordinataZ = 0 AND ");
+                strSql.Append("IdVariante1 = 0 AND IdVariante2 = 0 AND IdVariante3 = 0 AND IdVariante4 = 0 AND IdVariante5 = 0 AND ");
+                strSql.Append("ISNULL(Attributo,'') = '' AND ISNULL(CodCommessa,'') = '' AND ISNULL(CodSottoCommessa,'') = '' ");
+                db.ExecuteCommand(strSql.ToString(), sqlParams);
+
+                strSql.Clear();
+                strSql.AppendFormat("DELETE {0} ", sTabellaMov);
+                strSql.Append("WHERE IdDoc = @IdDocCollegato AND IdRiga = @IdRigaCollegata AND ");
                 strSql.Append("IdLotto = 0 AND IdMatricola = 0 AND IdCoordinataW = 0 AND IdCoordinataX = 0 AND IdCoordinataY = 0 AND IdCoordinataZ = 0 AND ");
                 strSql.Append("IdVariante1 = 0 AND IdVariante2 = 0 AND IdVariante3 = 0 AND IdVariante4 = 0 AND IdVariante5 = 0 AND ");
                 strSql.Append("ISNULL(Attributo,'') = '' AND ISNULL(CodCommessa,'') = '' AND ISNULL(CodSottoCommessa,'') = '' ");
