@@ -60,9 +60,9 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // A role of 100 an hour on a labour row of a VAT-inclusive quote whose chapter has VAT 22 costs 122 an hour, not 148.84.
+        // A role of 100 an hour on a labour row, and a machine of 100 on an internal processing row, of a VAT-inclusive quote whose chapter has VAT 22 cost 122, not 148.84.
         [Fact]
-        public void A_role_picked_on_a_labour_row_of_a_vat_inclusive_quote_adds_its_vat_once()
+        public void A_role_or_a_machine_picked_on_a_row_of_a_vat_inclusive_quote_adds_its_vat_once()
         {
             using (new ServerUserContext("mario"))
             using (var manager = new PreventiviPerCommessaManager())
@@ -73,36 +73,19 @@ namespace Pellarex.Tests.Business
                 preventivo.RigheSAL.Add(new RigaPreventivoSAL { IdRiga = 1, AliquotaIva = 22m });
                 var riga = new RigaMovimentoAnaliticoPreventivoManodopera { IdRiga = 1, IdSAL = 1, TipologiaMovimento = TipoMovimentoAnalitico.Manodopera, TipoRipartizione = TipoRipartoAnalitico.Costo, Ore = 3600 };
                 preventivo.RighePreventivoManodopera.Add(riga);
+                var rigaMacchina = new RigaMovimentoAnaliticoPreventivoLavInterneCosto { IdRiga = 2, IdSAL = 1, TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneInterna, TipoRipartizione = TipoRipartoAnalitico.Costo, Ore = 3600 };
+                preventivo.RighePreventivoLavIntCosto.Add(rigaMacchina);
                 typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, preventivo);
                 Collega(manager, new FinestraPreventivo());
 
                 typeof(PreventivazioneManagerBase).GetMethod("OnDataSlaveChanged_Ruolo", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(manager, new object[] { riga, new RuoloPersonaleResult { IsValid = true, CostoOrario = 100m } });
+                typeof(PreventivazioneManagerBase).GetMethod("OnDataSlaveChanged_Macchina", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(manager, new object[] { rigaMacchina, new Macchinario { IsValid = true, CostoLavorazione = 100m } });
 
                 Assert.Equal(122m, riga.CostoUnitario);
                 Assert.Equal(122m, riga.CostoVB);
-            }
-        }
-
-        [Fact]
-        public void A_machine_picked_on_an_internal_processing_row_of_a_vat_inclusive_quote_adds_its_vat()
-        {
-            using (new ServerUserContext("mario"))
-            using (var manager = new PreventiviPerCommessaManager())
-            {
-                var euro = new Valuta { NumeroDecimali = 2, ArrotondamentoTipo = TipoArrotondamento.AverageCurrency, ArrotondamentoFiscaleTipo = TipoArrotondamento.AverageCurrency };
-                var preventivo = new PreventiviPerCommessaEntity { PreventivoIvato = true };
-                preventivo.SetCambioEDI(new Cambio(euro, euro, 1m, new DateTime(2026, 3, 2), false));
-                preventivo.RigheSAL.Add(new RigaPreventivoSAL { IdRiga = 1, AliquotaIva = 22m });
-                var riga = new RigaMovimentoAnaliticoPreventivoLavInterneCosto { IdRiga = 1, IdSAL = 1, TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneInterna, TipoRipartizione = TipoRipartoAnalitico.Costo, Ore = 3600 };
-                preventivo.RighePreventivoLavIntCosto.Add(riga);
-                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, preventivo);
-                Collega(manager, new FinestraPreventivo());
-
-                typeof(PreventivazioneManagerBase).GetMethod("OnDataSlaveChanged_Macchina", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(manager, new object[] { riga, new Macchinario { IsValid = true, CostoLavorazione = 100m } });
-
-                Assert.Equal(122m, riga.CostoUnitario);
+                Assert.Equal(122m, rigaMacchina.CostoUnitario);
             }
         }
 
