@@ -442,8 +442,8 @@ namespace Pellarex.Contabilita
             // filters can target the same column.
             arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.Anticipo));
             arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.Factoring));
-            arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.Int, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
-            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.Int, Operator.Equal, string.Empty));
+            arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
+            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, string.Empty));
             arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             // Accepted banks use the base currency, an empty currency or no currency, and have an
             // advance or factoring relationship.

@@ -365,14 +365,14 @@ namespace Pellarex.Contabilita
     {
       if (arg.CurrentItem is RigaGestioneStanziamento)
       {
-        // Nessuna blocks every cell until a type is chosen. Mensile allows only Anno and
+        // Nessuna blocks every cell until a type is chosen. Annuale allows only Anno and
         // TotaleAnno. Libero allows everything except TotaleAnno, which follows from the months.
         switch (Entity.TipoRipartizione)
         {
           case TipoRipartizioneGestioneStanziamento.Nessuno:
             arg.CancelMessage = new TextItem("Impostare il Tipo Ripartizione", -1);
             break;
-          case TipoRipartizioneGestioneStanziamento.Mensile:
+          case TipoRipartizioneGestioneStanziamento.Annuale:
             if (arg.Property != "Anno" && arg.Property != "TotaleAnno")
             {
               arg.CancelMessage = new TextItem("Tipo Ripartizione Annuale, è consentita l'impostazione del solo Totale Annuo", -1);

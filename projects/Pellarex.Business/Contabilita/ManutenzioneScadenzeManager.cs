@@ -298,7 +298,7 @@ namespace Pellarex.Contabilita
                 // changing the pattern too. Without date validity no pattern is forced and only
                 // the TipoCliFor filter applies.
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.LessEqual, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
             if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Clienti)
@@ -493,8 +493,8 @@ namespace Pellarex.Contabilita
             // The counterparty id is cleared first so an id chosen for one type is never kept
             // under the other type's lookup view.
             Entity.IdAnagrafica = 0;
-            // Only Cliente and Fornitore change the lookup. For Tutte and Nessuno the view and
-            // read-only state stay as they were.
+            // Only Cliente and Fornitore change the lookup and unlock it. For Tutte and Nessuno the
+            // view stays as it was and the lookup is locked, as it starts.
             switch (Entity.TipoControparte)
             {
                 case TipoControparteManutenzioneScadenze.Clienti:
@@ -504,6 +504,9 @@ namespace Pellarex.Contabilita
                 case TipoControparteManutenzioneScadenze.Fornitori:
                     IdAnagrafica.ViewName = "AnagraficaFornitori";
                     IdAnagrafica.IsReadOnly = false;
+                    break;
+                default:
+                    IdAnagrafica.IsReadOnly = true;
                     break;
             }
         }

@@ -64,6 +64,7 @@ namespace Pellarex.Contabilita
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, -1, MessageType.Error));
                         }
+                        this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), result.MessageList);
                     }
                     break;
                 case "RapportoGiornaliero":
@@ -83,6 +84,7 @@ namespace Pellarex.Contabilita
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, -1, MessageType.Error));
                         }
+                        this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), result.MessageList);
                     }
                     break;
                 case "Execute":

@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
           break;
         case "CancellaScritture":
           // Rows are deleted only when the user answers Yes.
-          if(ClientCommand.ShowUserMessage(new TextItem("Attenzione: la cancellazione delle righe non è reversibile. Si vuole procedere?"), UserMessageButton.YesNo) == UserMessageResult.OK)
+          if(ClientCommand.ShowUserMessage(new TextItem("Attenzione: la cancellazione delle righe non è reversibile. Si vuole procedere?"), UserMessageButton.YesNo) == UserMessageResult.Yes)
           {
             CancellaScritture();
           }

@@ -150,5 +150,144 @@ namespace Pellarex.Tests.Business
             Assert.Equal(100m, movimento.Testa.TotaleImportoVB);
             Assert.Equal(0m, movimento.Testa.ScostamentoVB);
         }
+
+        /// <summary>The client window of a screen: it answers a Yes/No question with Yes, and keeps the server
+        /// actions and the message lists it is sent.</summary>
+        private sealed class FinestraContabile : Pellarex.EstroAF.CommandPattern.IUICommandReceiver
+        {
+            public List<string> Azioni { get; } = new List<string>();
+            public List<MessageList> Messaggi { get; } = new List<MessageList>();
+
+            public object Execute(Pellarex.EstroAF.CommandPattern.IUICommand command)
+            {
+                switch (command.Key)
+                {
+                    case "ShowUserMessage5":
+                        return UserMessageResult.Yes;
+                    case "ShowUserMessage6":
+                        Messaggi.Add((MessageList)command.Params[1]);
+                        return null;
+                    case "ExecuteAction":
+                        Azioni.Add((string)command.Params[0]);
+                        return null;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>A till whose daily report fails with the given message; every other command succeeds.</summary>
+        private sealed class CassaSenzaCarta : Pellarex.Magazzino.IGestioneCasse
+        {
+            public event Pellarex.Magazzino.StatoConnessione Connessione { add { } remove { } }
+            public bool Open(ModelloCassa modelloCassa, PortaCOMCassa portaCOMCassa, VelocitaCOMCassa velocitaCOMCassa, DataParameters parametriCustom, out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool Close(out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool StampaScontrino(List<Pellarex.Magazzino.RigaScontrinoPV> righeScontrino, Pellarex.Enum.TipoPagamento tipoPagamento, decimal contanteVersato, decimal abbuono, string numeroArticoli, bool scontrinoDiCortesia, Pellarex.Common.Cassa parametriCassa, string progressivoScontrino, string matricolaRegistratore, System.DateTime dataScontrino, DataParameters parametriCustom, out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool AnnullaScontrino(out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool ApriCassetto(out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool RapportoGiornaliero(out string messaggioErrore) { messaggioErrore = "Carta esaurita"; return false; }
+            public bool ChiusuraFiscaleGiornaliera(out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+            public bool VerificaScontrinoReso(Pellarex.Common.Cassa parametriCassa, string progressivoScontrino, string matricolaRegistratore, System.DateTime dataScontrino, DataParameters parametriCustom, out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
+        }
+
+        // Find 95: a monthly split has its months typed by hand; an annual split takes only its yearly total.
+        [Fact]
+        public void A_monthly_accrual_split_lets_its_months_be_typed_and_an_annual_one_only_its_total()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new GestioneStanziamentoManager())
+            {
+                var stanziamento = new GestioneStanziamentoEntity { TipoRipartizione = TipoRipartizioneGestioneStanziamento.Mensile };
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, stanziamento);
+                MethodInfo modifica = typeof(GestioneStanziamentoManager).GetMethod("RigheStanziamento_BeforeDataEdit", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                var meseMensile = new BeforeDataEditArg { DataSlave = "RigheStanziamento", CurrentItem = new RigaGestioneStanziamento(), Property = "Gennaio" };
+                modifica.Invoke(manager, new object[] { meseMensile });
+                Assert.Null(meseMensile.CancelMessage);
+
+                stanziamento.TipoRipartizione = TipoRipartizioneGestioneStanziamento.Annuale;
+                var meseAnnuale = new BeforeDataEditArg { DataSlave = "RigheStanziamento", CurrentItem = new RigaGestioneStanziamento(), Property = "Gennaio" };
+                modifica.Invoke(manager, new object[] { meseAnnuale });
+                Assert.NotNull(meseAnnuale.CancelMessage);
+            }
+        }
+
+        // Find 96: customers chosen, then all counterparties: the counterparty lookup locks again, as it starts.
+        [Fact]
+        public void Going_back_to_all_counterparties_locks_the_due_date_counterparty_lookup()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new ManutenzioneScadenzeManager())
+            {
+                var manutenzione = new ManutenzioneScadenzeEntity { TipoControparte = TipoControparteManutenzioneScadenze.Clienti };
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, manutenzione);
+                MethodInfo imposta = typeof(ManutenzioneScadenzeManager).GetMethod("ImpostaTipoAnagrafica", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                imposta.Invoke(manager, null);
+                Assert.False(manager.IdAnagrafica.IsReadOnly);
+
+                manutenzione.TipoControparte = TipoControparteManutenzioneScadenze.Tutti;
+                imposta.Invoke(manager, null);
+                Assert.True(manager.IdAnagrafica.IsReadOnly);
+            }
+        }
+
+        // Extra mend (ManutenzioneScadenzeManager.CodContropartita_BrowserFilter): with validity dates the account lookup
+        // keeps the accounts whose validity ends on or after the application date.
+        [Fact]
+        public void The_due_date_account_lookup_offers_the_accounts_still_valid_on_the_application_date()
+        {
+            using (var utente = new ServerUserContext("mario"))
+            using (var manager = new ManutenzioneScadenzeManager())
+            {
+                utente.Context.SetData("DataApp", new System.DateTime(2026, 3, 2));
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new ManutenzioneScadenzeEntity { ConsideraDateValidita = true, TipoControparte = TipoControparteManutenzioneScadenze.Clienti });
+                var arg = new BrowserFilterArg("CodConto", 0) { Filters = new DataParameters() };
+
+                typeof(ManutenzioneScadenzeManager).GetMethod("CodContropartita_BrowserFilter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { arg });
+
+                DataParameter fineValidita = arg.Filters["DataFineValidita"];
+                Assert.Equal(Operator.GreatEqual, fineValidita.Operator);
+                Assert.Equal(new System.DateTime(2026, 3, 2), fineValidita.Value);
+            }
+        }
+
+        // Find 97: a daily report the till refuses shows the till's message to the user.
+        [Fact]
+        public void A_daily_till_report_that_fails_shows_the_till_message()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new RapportiCassaManager())
+            {
+                var finestra = new FinestraContabile();
+                manager.CommandReceiver = finestra;
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new RapportiCassaEntity { CassaConnessa = true });
+                typeof(RapportiCassaManager).GetField("mGestioneCassa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new CassaSenzaCarta());
+
+                typeof(RapportiCassaManager).GetMethod("OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { "RapportoGiornaliero" });
+
+                MessageItem messaggio = finestra.Messaggi.Single().Single();
+                Assert.Equal(MessageType.Error, messaggio.Type);
+                Assert.Equal("Carta esaurita", messaggio.Text);
+            }
+        }
+
+        // Find 98: answering Yes to the delete question deletes the rows.
+        [Fact]
+        public void Answering_yes_to_the_delete_question_deletes_the_off_book_entries()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new ScrittureExtraContabiliManager())
+            {
+                var finestra = new FinestraContabile();
+                manager.CommandReceiver = finestra;
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new ScrittureExtraContabiliEntity());
+                object comando = typeof(UIManagerBase).GetMethod("CreateCommand", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(ActionViewCommand)).Invoke(manager, null);
+                typeof(ScrittureExtraContabiliManager).GetField("mServerCommand", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, comando);
+
+                typeof(ScrittureExtraContabiliManager).GetMethod("OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { "CancellaScritture" });
+
+                Assert.Equal(new[] { "CancellaScritture" }, finestra.Azioni);
+            }
+        }
     }
 }
