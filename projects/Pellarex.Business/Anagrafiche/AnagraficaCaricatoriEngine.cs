@@ -92,7 +92,7 @@ namespace Pellarex.Anagrafiche {
 				}
 
 				if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.Italia && !UtilityGestionale.IsCodiceFiscaleOk(Entity.CodiceFiscale))
-					messageList.Add(new MessageItem("Codice Fiscale non corretto", -1, "CodiceFiscale", Entity.ControlloCodiceFiscaleBloccante ? MessageType.Warning : MessageType.Error));
+					messageList.Add(new MessageItem("Codice Fiscale non corretto", -1, "CodiceFiscale", Entity.ControlloCodiceFiscaleBloccante ? MessageType.Error : MessageType.Warning));
 
 				var nomeAnagCF = layer.EsisteAnagraficaCaricatore("CodiceFiscale", Entity.IdAnagrafica, Entity.CodiceFiscale);
 				if(!String.IsNullOrWhiteSpace(nomeAnagCF))

@@ -109,8 +109,8 @@ namespace Pellarex.Anagrafiche
 					this.Entity.RicalcolaPlafondResiduo();
 					break;
 				case nameof(ParametriIvaEntity.RegimeIvaMargine):
-					this.CheckAbilitazioneIvaAlMargineGlobale();
 					this.MessaggioCambioRegimeGlobale(e);
+					this.CheckAbilitazioneIvaAlMargineGlobale();
 					break;
 			}
 		}

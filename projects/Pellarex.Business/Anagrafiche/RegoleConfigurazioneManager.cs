@@ -276,11 +276,11 @@ namespace Pellarex.Anagrafiche
 
 		private void RigheSelezioneVariante_Codice_BrowserFilter(BrowserFilterArg arg)
 		{
-			var categorieDaEscludere = Entity.CodiciCategorieVariantiOpzioniArticolo.ToArray();
-			// NOTIN is built only with a non-empty list. Otherwise an equality filter is added
-			// instead.
-			if (categorieDaEscludere.Count() > 0)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NotIn, categorieDaEscludere));
+			var categorieDisponibili = Entity.CodiciCategorieVariantiOpzioniArticolo.ToArray();
+			// IN is built only with a non-empty list. Otherwise an equality filter on an empty
+			// code is added instead, so nothing is offered.
+			if (categorieDisponibili.Count() > 0)
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.In, categorieDisponibili));
 			else
 				arg.Filters.Add(new DataParameter("DummyExpr", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.Equal, string.Empty));
 		}
@@ -316,7 +316,7 @@ namespace Pellarex.Anagrafiche
 					}
 				}
 				if (riga != null)
-					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NotIn, listaCodici));
+					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.In, listaCodici));
 			}
 
 		}
@@ -366,7 +366,7 @@ namespace Pellarex.Anagrafiche
 
 				Entity.RigheSelezioneVariante.Add(rigaSelezioneVariante);
 
-				Entity.CodiciCategorieVariantiOpzioniArticolo.Add(vo.Codice);
+				Entity.CodiciCategorieVariantiOpzioniArticolo.Remove(vo.Codice);
 			}
 		}
 	}

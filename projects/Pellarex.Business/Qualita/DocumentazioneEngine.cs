@@ -98,8 +98,8 @@ namespace Pellarex.Qualita {
 			DataDB db = DataDBFactory.DBCreate();
 			StringBuilder sb = new StringBuilder();
 			DataParameters par = new DataParameters();
-			par.Add(new DataParameter("IdDocumentazione", DataType.Int, Entity.IdDocumentazione));
-			sb.Append("SELECT COUNT(Codice) FROM QLTDocumentazione WHERE IdDocumentazione = @IdDocumentazione");
+			par.Add(new DataParameter("Codice", DataType.String, Entity.Codice));
+			sb.Append("SELECT COUNT(Codice) FROM QLTDocumentazione WHERE Codice = @Codice");
 			if (db.ExecuteScalar<int>(sb.ToString(), par) > 0) {
 				messageList.Add(new MessageItem("Codice già utilizzato", -1));
 			}

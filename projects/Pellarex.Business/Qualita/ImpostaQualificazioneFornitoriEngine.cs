@@ -179,7 +179,7 @@ namespace Pellarex.Qualita
 
             var db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            // Rows whose IsSelected equals NotSelectable do not count. The error is raised when no
+            // Rows whose IsSelected equals Unselected do not count. The error is raised when no
             // other row is found, including when the table is empty.
             parameters.Add(new DataParameter("TipoSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 

@@ -13,10 +13,10 @@ namespace Pellarex.Tabelle
   [EDICachable(CardItemNames = new string[] { "CategorieFornitori" })]
   public class CategoriaFornitore : EntityDataInfoBase
   {
-    // The property Categoria maps to the column STDCategorieFornitori. Keep the property name and
+    // The property Categoria maps to the column CodCatFornitore. Keep the property name and
     // the column attribute in step when changing either.
     [DataMember]
-    [Column(Name = "STDCategorieFornitori")]
+    [Column(Name = "CodCatFornitore")]
     public string Categoria { get; set; }
     [DataMember]
     [Column(Name = "Descrizione")]

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using Pellarex.Anagrafiche;
+using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -127,6 +130,66 @@ namespace Pellarex.Tests.Business
                 DataParameter fineValidita = arg.Filters["DataFineValidita"];
                 Assert.Equal(Operator.GreatEqual, fineValidita.Operator);
                 Assert.Equal(new DateTime(2026, 3, 2), fineValidita.Value);
+            }
+        }
+
+        // ---- find 83 (and the lookup operator mended with it): RegoleConfigurazioneManager -----
+
+        [Fact]
+        public void The_category_lookup_offers_the_articles_free_categories_and_none_once_all_are_imported()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new RegoleConfigurazioneManager())
+            {
+                // What choosing the article loads: its two categories, both still offered for selection.
+                var regole = new RegoleConfigurazioneEntity { Articolo = "SEDIA" };
+                regole.CodiciCategorieVariantiOpzioniArticolo.AddRange(new[] { "COLORE", "TAGLIA" });
+                var categorie = new List<CategoriaVarianteOpzione>
+                {
+                    new CategoriaVarianteOpzione { Codice = "COLORE", Descrizione = "Colore" },
+                    new CategoriaVarianteOpzione { Codice = "TAGLIA", Descrizione = "Taglia" },
+                };
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, regole);
+                typeof(RegoleConfigurazioneManager).GetField("mCategorieVariantiOpzioniArticolo", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, categorie);
+                MethodInfo lookupFilter = typeof(RegoleConfigurazioneManager).GetMethod("RigheSelezioneVariante_Codice_BrowserFilter", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                var prima = new BrowserFilterArg("RigheSelezioneVariante_Codice", 0) { Filters = new DataParameters() };
+                lookupFilter.Invoke(manager, new object[] { prima });
+                DataParameter offerte = prima.Filters["CodCategoriaVariante"];
+                Assert.Equal(Operator.In, offerte.Operator);
+                Assert.Equal(new[] { "COLORE", "TAGLIA" }, (string[])offerte.Value);
+
+                typeof(RegoleConfigurazioneManager).GetMethod("OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { "CMImportaCategorieVariantiOpzioni" });
+
+                Assert.Equal(new[] { "COLORE", "TAGLIA" }, regole.RigheSelezioneVariante.Select(r => r.Codice));
+                Assert.Empty(regole.CodiciCategorieVariantiOpzioniArticolo);
+                var dopo = new BrowserFilterArg("RigheSelezioneVariante_Codice", 0) { Filters = new DataParameters() };
+                lookupFilter.Invoke(manager, new object[] { dopo });
+                Assert.Null(dopo.Filters["CodCategoriaVariante"]);
+                Assert.Equal(string.Empty, dopo.Filters["DummyExpr"].Value);
+            }
+        }
+
+        // ---- find 85: CategoriaFornitore ---------------------------------------------------------
+
+        [Fact]
+        public void A_supplier_category_read_from_its_table_row_takes_its_code()
+        {
+            var tabella = new DataTable();
+            tabella.Columns.Add("CodCatFornitore", typeof(string));
+            tabella.Columns.Add("Descrizione", typeof(string));
+            tabella.Rows.Add("MP", "Materie prime");
+            // The row as CategoriaFornitoreDataInfoProvider's SELECT * returns it, mapped by DataDB.ExecuteRead's own step.
+            var db = new DataDB(DataDBType.SqlServer, "System.Data.SqlClient", "Server=localhost;Database=Pellarex");
+            MethodInfo read = typeof(DataDB).GetMethod("ReadEntityCore", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(CategoriaFornitore));
+
+            using (DataTableReader reader = tabella.CreateDataReader())
+            {
+                var categoria = (CategoriaFornitore)read.Invoke(db, new object[] { reader, new CategoriaFornitore() });
+
+                Assert.True(categoria.IsValid);
+                Assert.Equal("MP", categoria.Categoria);
+                Assert.Equal("Materie prime", categoria.Descrizione);
             }
         }
     }
