@@ -43,7 +43,7 @@ namespace Pellarex.Vendite
 				"Obsoleto", 
 				"MAGContributiConai",
 				DataType.Boolean, 
-				Operator.NotEqual, 
+				Operator.Equal, 
 				false));
 
 			// Read at each lookup, so the list follows the card's current material; mEntity must

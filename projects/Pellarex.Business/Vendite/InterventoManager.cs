@@ -1038,11 +1038,11 @@ namespace Pellarex.Vendite
 						Entity.CalcolaTotaliRiga(lRiga, Entity.CambioDocumentoEDI, Entity.Impostazioni.NoScontoSuOmaggio, Entity.TipoDocumento, Entity.CastellettoIvaEDI.LeggiAliquotaIva(lRiga.Iva), Entity.ValoreUnitarioIvato,
 								Entity.QuadraImpostaInValuta, Entity.DettaglioAgentiEDI, Entity.Impostazioni.TipoScontoListino, Entity.Impostazioni.ScontoAValoreUnitario);
 
-						// After a valid entry the next position is the returned counter plus two,
-						// counting this line and the next. An invalid entry still uses up one
-						// position. Example: with current row 3 the first row goes to 4; if the
-						// counter comes back as 4, the next row goes to 6.
-						lNumeroRiga = lIdRiga + 1;
+						// After a valid entry the next position is the returned counter plus one,
+						// past this line and any line SetRigaDocumento added after it. An invalid
+						// entry still uses up one position. Example: with current row 3 the first
+						// row goes to 4; if the counter comes back as 4, the next row goes to 5.
+						lNumeroRiga = lIdRiga;
 					}
 					lNumeroRiga += 1;
 				}

@@ -98,8 +98,8 @@ namespace Pellarex.Vendite
         }
 
         /// <summary>
-        /// Both ends of the range take the same dynamic default, AnnoFatturaDa. An unset DateTime
-        /// is DateTime.MinValue.
+        /// The range defaults to the calendar year: DataPresuntaConsegnaDa to its first day and
+        /// DataPresuntaConsegnaA to its last. An unset DateTime is DateTime.MinValue.
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataPresuntaConsegnaA
         {
             get { return mDataPresuntaConsegnaA; }

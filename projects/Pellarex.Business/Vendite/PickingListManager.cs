@@ -866,15 +866,25 @@ namespace Pellarex.Vendite
                 LeggiDatiTrasporto(tempIndex);
 
                 // The shipping address is cleared here and the previous value is written back 500
-                // ms later on a thread-pool thread, so the field passes through zero and back. The
-                // restore runs after this method has returned and after the other head fields have
-                // been loaded.
+                // ms later, so the field passes through zero and back. The head's stored address
+                // is put back at once, behind the change handlers of these writes, so no later
+                // step reads the zero. The field is put back on the manager's data-change thread,
+                // only while this head is still current and without the change handlers, so it
+                // reaches no other head's transport data.
                 var oldValue = Entity.IndirizzoSpedizioneMerceInput;
+                var dati = Entity.DatiModificabili;
+                var manager = (Pellarex.EstroAF.Core.IUIManager)this;
                 Entity.IndirizzoSpedizioneMerceInput = 0;
+                if (dati != null)
+                    manager.SafePost(() => dati[tempIndex].IdIndirizzoMerce = oldValue, System.Threading.CancellationToken.None);
                 System.Threading.ThreadPool.QueueUserWorkItem(x =>
                    {
                        System.Threading.Thread.Sleep(500);
-                       Entity.IndirizzoSpedizioneMerceInput = oldValue;
+                       manager.SafePost(() =>
+                       {
+                           if (dati != null && TesteSimulazione.CurrentItem == arg.CurrentItem)
+                               RunWithoutNotification(() => Entity.IndirizzoSpedizioneMerceInput = oldValue);
+                       }, System.Threading.CancellationToken.None);
                    }
                 );
             }

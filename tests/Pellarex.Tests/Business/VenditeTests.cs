@@ -129,5 +129,42 @@ namespace Pellarex.Tests.Business
                 Assert.Equal(false, arg.Filters["Accompagnatoria"]?.Value);
             }
         }
+
+        // Find 76 (PickingListEntity.cs): a new picking-list run takes its delivery range from the DynamicDate
+        // defaults. Without the mend the upper bound is also 1 January, so the range is one day.
+        [Fact]
+        public void A_new_picking_list_run_takes_the_whole_year_as_its_expected_delivery_range()
+        {
+            using (var login = new ServerUserContext("mario"))
+            {
+                login.Context.SetData("DataApp", new DateTime(2026, 3, 2));
+
+                var picking = new PickingListEntity();
+
+                Assert.Equal(new DateTime(2026, 1, 1), picking.DataPresuntaConsegnaDa);
+                Assert.Equal(new DateTime(2026, 12, 31), picking.DataPresuntaConsegnaA);
+            }
+        }
+
+        // Find 88 (ContributoConaiManager.cs): the material grouping lookup of a CONAI contribution card lists
+        // the entries that are not obsolete, as the periodic CONAI declaration's lookup does. Without the mend
+        // the filter is Obsoleto <> false, which lists only obsolete entries.
+        [Fact]
+        public void The_material_grouping_lookup_of_a_conai_contribution_card_lists_the_entries_not_obsolete()
+        {
+            using (new ServerUserContext("mario"))
+            using (var manager = new ContributoConaiManager())
+            {
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new ContributoConaiEntity { Materiale = "CA" });
+                var arg = new BrowserFilterArg("MaterialeRaggruppamento", 0) { Filters = new DataParameters() };
+
+                typeof(ContributoConaiManager).GetMethod("MaterialeRaggruppamento_BrowserFilter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { arg });
+
+                DataParameter obsoleto = arg.Filters["Obsoleto"];
+                Assert.Equal(Operator.Equal, obsoleto.Operator);
+                Assert.Equal(false, obsoleto.Value);
+                Assert.Equal("CA", arg.Filters["CodMateriale"].Value);
+            }
+        }
     }
 }
