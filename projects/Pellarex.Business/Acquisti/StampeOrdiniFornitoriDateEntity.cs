@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
         /// Se Vuota equivale alla Data di Applicazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = "DataDocumentoA", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.Less, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = "DataDocumentoA", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumentoA
         {

@@ -102,7 +102,7 @@ namespace Pellarex.Distinte
                 {
                     if (Entity.Impostazioni.NumerazioneAutomatica)
                     {
-                        NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Nessuno, 0.ToString());
+                        NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Nessuno, Entity.Classe);
                         if (nd.IsValid)
                         {
                             Entity.NumeroDistinta = nd.NumeroCompleto;

@@ -357,7 +357,7 @@ namespace Pellarex.Listini
         /// <summary>
         /// The item code allows 50 characters, whereas every category code in this class allows 10.
         /// </summary>
-        [DataMember(Name = "RP15")]
+        [DataMember(Name = "RP42")]
         [Column(Name="CodArt")]
         [StringLen(50)]
         public string Articolo 

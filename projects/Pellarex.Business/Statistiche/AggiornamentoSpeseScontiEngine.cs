@@ -401,7 +401,7 @@ namespace Pellarex.Statistiche
 
             int idDoc = DataTableHelper.GetField<int>(dr, "IdDoc");
             string descrizioneDocumento = string.Format("Documento {0} del {1}", DataTableHelper.GetField<string>(dr, "NumeroDocumento"),
-                DataTableHelper.GetField<DateTime>(dr, "DataDocumento").ToString("dd/MM/yyyy"));
+                DataTableHelper.GetField<DateTime>(dr, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Scontrini ? "DataRegistrazione" : "DataDocumento").ToString("dd/MM/yyyy"));
 
             pars.Add(new DataParameter("@IdErrore", DataType.Int, idDoc));
             pars.Add(new DataParameter("@DescrizioneDocumento", DataType.String, descrizioneDocumento));

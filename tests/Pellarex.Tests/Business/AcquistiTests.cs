@@ -3,6 +3,7 @@ using System.Linq;
 using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Tests.Core;
 using Xunit;
 
@@ -37,6 +38,23 @@ namespace Pellarex.Tests.Business
 
                 richiesta.ClasseRDA = "RDA";
                 Assert.True(BusinessEngines.Check(richiesta).IsEmpty);
+            }
+        }
+
+        // The order prints' document date range is inclusive ("Data Documento Al ..." in their header, and OnIsValid fills
+        // the end with the month's last day): an order dated on the end date is selected.
+        [Fact]
+        public void Supplier_order_prints_select_the_orders_dated_on_the_end_date()
+        {
+            using (var login = new ServerUserContext("mario"))
+            {
+                login.Context.SetData("DataApp", new DateTime(2026, 3, 2));
+                var stampa = new StampeOrdiniFornitoriDateEntity { DataDocumentoDa = new DateTime(2026, 3, 1), DataDocumentoA = new DateTime(2026, 3, 31) };
+
+                DataParameter fine = stampa.GetDataParameters(DataParameter.RecordSelectionsGroup)["DataDocumentoA"];
+
+                Assert.Equal(Operator.LessEqual, fine.Operator);
+                Assert.Equal(new DateTime(2026, 3, 31), fine.Value);
             }
         }
     }

@@ -40,5 +40,15 @@ namespace Pellarex.Tests.Business
                 Assert.False(manager.Ricarico.IsReadOnly);
             }
         }
+
+        // The application server reads a request body with Newtonsoft's default settings (JsonNetFormatter), which name a data
+        // contract's members by their DataMember names.
+        [Fact]
+        public void A_promotion_row_read_by_the_application_server_keeps_its_article_apart_from_its_other_codes()
+        {
+            var riga = new Newtonsoft.Json.JsonSerializer().Deserialize<RigaPromozione>(new Newtonsoft.Json.JsonTextReader(new System.IO.StringReader("{\"RP42\":\"ART1\"}")));
+
+            Assert.Equal("ART1", riga.Articolo);
+        }
     }
 }
