@@ -214,13 +214,15 @@ namespace OndaSetup.Managers
 
         public Task GoToPrevStep()
         {
+            // Both checks stay outside the try, so a call that returns here does not clear the
+            // lock that another change in progress holds.
+            if (!CanGoToPrevStep()) return Task.CompletedTask;
+            // Swaps StepIsChangingRef from 0 to 1. A nonzero old value means another change is
+            // in progress, so this call does nothing.
+            if (Interlocked.CompareExchange(ref Entity.StepIsChangingRef, 1, 0) != 0) return Task.CompletedTask;
+
             try
             {
-                if (!CanGoToPrevStep()) return Task.CompletedTask;
-                // Swaps StepIsChangingRef from 0 to 1. A nonzero old value means another change is
-                // in progress, so this call does nothing.
-                if (Interlocked.CompareExchange(ref Entity.StepIsChangingRef, 1, 0) != 0) return Task.CompletedTask;
-
                 // Single throws unless the current step appears exactly once in Steps.
                 var currentStepIndex = Entity.Steps.IndexOf(Entity.Steps.Single(s => s.Step == Entity.CurrentStep));
                 // CanGoToPrevStep refuses Welcome, the first entry, so this index never drops
@@ -240,11 +242,11 @@ namespace OndaSetup.Managers
 
         public async Task GoToNextStep()
         {
+            if (!CanGoToNextStep()) return;
+            if (Interlocked.CompareExchange(ref Entity.StepIsChangingRef, 1, 0) != 0) return;
+
             try
             {
-                if (!CanGoToNextStep()) return;
-                if (Interlocked.CompareExchange(ref Entity.StepIsChangingRef, 1, 0) != 0) return;
-
                 var currentStepIndex = Entity.Steps.IndexOf(Entity.Steps.Single(s => s.Step == Entity.CurrentStep));
 
                 // Runs the work of the step being left and returns where to go: the next index,

@@ -540,13 +540,13 @@ namespace Pellarex.Intrastat
             {
                 if (rigaDocumento.TipoRiga == TipoRigaDocumento.Riga)
                 {
-                    // Every Riga row moves the counter forward, whether or not it then takes a
-                    // share.
-                    numeroRigaDocumento++;
-
                     if ((!rigaDocumento.NonGenerareDatiIntrastat && ripartisciSpeseConsegnaSuRigheIntra) ||
                         (!ripartisciSpeseConsegnaSuRigheIntra))
                     {
+                        // Only the rows that take a share move the counter forward, as only they
+                        // are counted in righeConDocumentoCollegato.
+                        numeroRigaDocumento++;
+
                         // Lines are matched on the linked document row id. If several lines share
                         // one id, only the first is updated.
                         rigaIntrastat = beni.FirstOrDefault(a => a.RigaDocumentoCollegata == rigaDocumento.IdRiga);

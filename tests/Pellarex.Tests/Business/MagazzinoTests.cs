@@ -267,5 +267,29 @@ namespace Pellarex.Tests.Business
                 }
             }
         }
+
+        [Fact]
+        public void Delivery_charges_spread_over_the_intrastat_rows_skip_a_row_left_out_and_are_taken_once()
+        {
+            var euro = new Valuta { NumeroDecimali = 2, ArrotondamentoTipo = TipoArrotondamento.AverageCurrency };
+            var cambio = new Cambio(euro, euro, 1m, new DateTime(2026, 3, 2), false);
+            // The first invoice row is left out of the Intrastat data; the two after it take the charges.
+            var righe = new List<ParametriGenerazioneIntrastatRiga>
+            {
+                new ParametriGenerazioneIntrastatRiga { IdRiga = 1, TipoRiga = TipoRigaDocumento.Riga, TipoDocumentoCollegato = TipologiaDocumento.Fattura, NonGenerareDatiIntrastat = true },
+                new ParametriGenerazioneIntrastatRiga { IdRiga = 2, TipoRiga = TipoRigaDocumento.Riga, TipoDocumentoCollegato = TipologiaDocumento.Fattura },
+                new ParametriGenerazioneIntrastatRiga { IdRiga = 3, TipoRiga = TipoRigaDocumento.Riga, TipoDocumentoCollegato = TipologiaDocumento.Fattura },
+            };
+            var beni = new List<RigaIntrastatBeni>
+            {
+                new RigaIntrastatBeni { RigaDocumentoCollegata = 2, ImportoDocumento = 100m },
+                new RigaIntrastatBeni { RigaDocumentoCollegata = 3, ImportoDocumento = 100m },
+            };
+
+            new TestaIntrastat().RipartisciSpeseConsegna(TipoRipartizioneSpeseIntrastat.RipartisciImporto, 10m, beni, righe, cambio, false, true, null);
+
+            Assert.Equal(new[] { 5m, 5m }, beni.Select(b => b.SpeseRipartite));
+            Assert.Equal(new[] { 105m, 105m }, beni.Select(b => b.Importo));
+        }
     }
 }

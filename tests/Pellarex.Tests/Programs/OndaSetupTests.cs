@@ -1,3 +1,7 @@
+using OndaSetup.Engines;
+using OndaSetup.Entities;
+using OndaSetup.Managers;
+using Pellarex.EstroAF;
 using Pellarex.Tests.Helpers;
 using Xunit;
 
@@ -56,6 +60,21 @@ namespace Pellarex.Tests.Programs
                 Assert.Contains("non risulta installata una versione precedente", runner.Error.Result);
                 Assert.DoesNotContain("NullReferenceException", runner.Error.Result);
             }
+        }
+
+        [Fact]
+        public void A_Next_or_Back_click_while_a_step_change_is_pending_keeps_that_change_locked()
+        {
+            var manager = new SetupManager(new SetupParameters(), new SetupEngine(null), (message, button, exception) => UserMessageResult.OK);
+            // A Next still awaiting the checks of the step it leaves holds the lock.
+            manager.Entity.StepIsChanging = true;
+
+            manager.GoToNextStep().GetAwaiter().GetResult();
+            Assert.True(manager.Entity.StepIsChanging);
+
+            manager.GoToPrevStep().GetAwaiter().GetResult();
+            Assert.True(manager.Entity.StepIsChanging);
+            Assert.Equal(SetupStep.Welcome, manager.Entity.CurrentStep);
         }
     }
 }
