@@ -133,8 +133,6 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // ---- find 83 (and the lookup operator mended with it): RegoleConfigurazioneManager -----
-
         [Fact]
         public void The_category_lookup_offers_the_articles_free_categories_and_none_once_all_are_imported()
         {
@@ -169,8 +167,6 @@ namespace Pellarex.Tests.Business
                 Assert.Equal(string.Empty, dopo.Filters["DummyExpr"].Value);
             }
         }
-
-        // ---- find 85: CategoriaFornitore ---------------------------------------------------------
 
         [Fact]
         public void A_supplier_category_read_from_its_table_row_takes_its_code()

@@ -189,7 +189,7 @@ namespace Pellarex.Tests.Business
             public bool VerificaScontrinoReso(Pellarex.Common.Cassa parametriCassa, string progressivoScontrino, string matricolaRegistratore, System.DateTime dataScontrino, DataParameters parametriCustom, out string messaggioErrore) { messaggioErrore = string.Empty; return true; }
         }
 
-        // Find 95: a monthly split has its months typed by hand; an annual split takes only its yearly total.
+        // A monthly split has its months typed by hand; an annual split takes only its yearly total.
         [Fact]
         public void A_monthly_accrual_split_lets_its_months_be_typed_and_an_annual_one_only_its_total()
         {
@@ -211,7 +211,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Find 96: customers chosen, then all counterparties: the counterparty lookup locks again, as it starts.
+        // Customers chosen, then all counterparties: the counterparty lookup locks again, as it starts.
         [Fact]
         public void Going_back_to_all_counterparties_locks_the_due_date_counterparty_lookup()
         {
@@ -231,7 +231,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Extra mend (ManutenzioneScadenzeManager.CodContropartita_BrowserFilter): with validity dates the account lookup
+        // With validity dates the account lookup
         // keeps the accounts whose validity ends on or after the application date.
         [Fact]
         public void The_due_date_account_lookup_offers_the_accounts_still_valid_on_the_application_date()
@@ -251,7 +251,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Find 97: a daily report the till refuses shows the till's message to the user.
+        // A daily report the till refuses shows the till's message to the user.
         [Fact]
         public void A_daily_till_report_that_fails_shows_the_till_message()
         {
@@ -271,7 +271,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Find 98: answering Yes to the delete question deletes the rows.
+        // Answering Yes to the delete question deletes the rows.
         [Fact]
         public void Answering_yes_to_the_delete_question_deletes_the_off_book_entries()
         {

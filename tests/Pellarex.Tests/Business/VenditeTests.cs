@@ -130,8 +130,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Find 76 (PickingListEntity.cs): a new picking-list run takes its delivery range from the DynamicDate
-        // defaults. Without the mend the upper bound is also 1 January, so the range is one day.
+        // A new picking-list run takes its delivery range from the DynamicDate defaults.
         [Fact]
         public void A_new_picking_list_run_takes_the_whole_year_as_its_expected_delivery_range()
         {
@@ -146,9 +145,8 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        // Find 88 (ContributoConaiManager.cs): the material grouping lookup of a CONAI contribution card lists
-        // the entries that are not obsolete, as the periodic CONAI declaration's lookup does. Without the mend
-        // the filter is Obsoleto <> false, which lists only obsolete entries.
+        // The material grouping lookup of a CONAI contribution card lists the entries that are not obsolete, as the
+        // periodic CONAI declaration's lookup does.
         [Fact]
         public void The_material_grouping_lookup_of_a_conai_contribution_card_lists_the_entries_not_obsolete()
         {
